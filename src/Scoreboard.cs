@@ -1,0 +1,95 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Scoreboard : MonoBehaviour {
+
+	[SerializeField] UILabel _lbScoreMine;
+	[SerializeField] UILabel _lbScoreOther;
+	[SerializeField] UISprite _sprInningUp;
+	[SerializeField] UISprite _sprInningDown;
+	[SerializeField] UILabel _lbInning;
+
+    [SerializeField] List<GameObject> _listGoDotBall = new List<GameObject>();
+    [SerializeField] List<GameObject> _listGoDotStrike = new List<GameObject>();
+    [SerializeField] List<GameObject> _listGoDotOut = new List<GameObject>();
+
+	/// <summary>
+	/// All dots are cleared before being re-lit, so a count that drops, such as after a new batter,
+	/// leaves no stale dots.
+	/// </summary>
+	public void SetScoreBoard() {
+        foreach (GameObject go in _listGoDotBall) {
+            go.SetActive(false);
+        }
+        foreach (GameObject go in _listGoDotStrike) {
+            go.SetActive(false);
+        }
+        foreach (GameObject go in _listGoDotOut) {
+            go.SetActive(false);
+        }
+
+        // Each count must not exceed its dot list length, or indexing throws.
+        for (int i = 0; i < GamePlayManager.Instance.PlayResultMsg.BallCount; i++) {
+            _listGoDotBall[i].SetActive(true);
+        }
+        for (int i = 0; i < GamePlayManager.Instance.PlayResultMsg.StrikeCount; i++) {
+            _listGoDotStrike[i].SetActive(true);
+        }
+        for (int i = 0; i < GamePlayManager.Instance.PlayResultMsg.OutCount; i++) {
+            _listGoDotOut[i].SetActive(true);
+        }
+
+        // In career mode, HomeAway 0 means the player is home, so "mine" shows the home score. In
+        // a replay, "mine" is always the home team.
+        if (GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.CAREER) {
+			_lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty );
+			_lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty );
+		} else if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
+			_lbScoreMine.text = GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty;
+			_lbScoreOther.text = GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty;
+		}
+		_lbInning.text = GamePlayManager.Instance.PlayResultMsg.Inning + string.Empty;
+
+		_sprInningUp.gameObject.SetActive (GamePlayManager.Instance.PlayResultMsg.InningMode == InningMode.TOP);
+		_sprInningDown.gameObject.SetActive (GamePlayManager.Instance.PlayResultMsg.InningMode == InningMode.BOTTOM);
+	}
+
+	/// <summary>
+	/// This raises the displayed score by one toward the final score in PlayResultMsg. It stops
+	/// once the label reaches that total, so repeated calls count up without overshooting.
+	/// </summary>
+	public void AddScore() {
+		int scoreMoney = 0;
+		// scoreMoney holds the target score. In career mode it is set once from the player's side,
+		// and in a replay it is overwritten per side below.
+		if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.CAREER ) {
+			scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.HomeScore : GamePlayManager.Instance.PlayResultMsg.AwayScore;
+		}
+		if( GamePlayManager.Instance.IsOffense() ) {
+			// This relies on the label holding a plain integer as written by SetScoreBoard. Other
+			// text makes int.Parse throw.
+			int score = int.Parse( _lbScoreMine.text );
+			if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
+				scoreMoney = GamePlayManager.Instance.PlayResultMsg.HomeScore;
+			}
+
+			// If the label already shows the target or more, the call does nothing.
+			if( scoreMoney <= score ) {
+				return;
+			}
+			score++;
+			_lbScoreMine.text = score + string.Empty;
+		} else {
+			int score = int.Parse( _lbScoreOther.text );
+			if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
+				scoreMoney = GamePlayManager.Instance.PlayResultMsg.AwayScore;
+			}
+
+			if( scoreMoney <= score ) {
+				return;
+			}
+			score++;
+			_lbScoreOther.text = score + string.Empty;
+		}
+	}
+}
