@@ -1,5 +1,4 @@
 using System.Collections;
-using Cell.Define;
 using BehaviorDesigner.Runtime;
 using UnityEngine;
 

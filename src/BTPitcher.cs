@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
-using Cell.Define;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using Cell.Define;
 
 /// <summary>
 /// Runner driven by a behavior tree that moves it from CurrentBase to DestinationBase.

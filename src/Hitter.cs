@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cell.Define;
 
 /// <summary>
 /// Animator-driven hitter with idle, bat and run states.

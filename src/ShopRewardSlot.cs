@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using LitJson;
 using BehaviorDesigner.Runtime;
-using Spine.Unity;
 
 public class ShopRewardSlot : MonoBehaviour {
 

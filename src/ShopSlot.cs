@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using LitJson;
 using BehaviorDesigner.Runtime;
-using Spine.Unity;
 
 public class ShopSlot : MonoBehaviour {
 
