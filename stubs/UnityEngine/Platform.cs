@@ -285,6 +285,11 @@ namespace UnityEngine
         FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
+    public class Collider : Component
+    {
+        public bool enabled = true;
+    }
+
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
