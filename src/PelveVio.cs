@@ -262,8 +262,8 @@ public class PelveVio : MonoBehaviour
                                     GameContext.AUTH_TYPE authType, string idToken, string uid, string did)
     {
         string msg = string.Empty;
-        // Any auth type other than AUTH_REGISTERED, including unknown values, is sent as GUEST.
-        string strAuthType = authType == GameContext.AUTH_TYPE.AUTH_REGISTERED ? "USER" : "GUEST";
+        // Any auth type other than AUTH_TYPE_USER, including unknown values, is sent as GUEST.
+        string strAuthType = authType == GameContext.AUTH_TYPE.AUTH_TYPE_USER ? "USER" : "GUEST";
 
         List<IMultipartFormSection> formData = new List<IMultipartFormSection>
         {

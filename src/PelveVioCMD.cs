@@ -377,7 +377,7 @@ public class PelveVioCMD : MonoBehaviour
 	}
 
 	// 재화 교환.
-	public IEnumerator Exchange(string exchangeId, SuccessCallback callback, ErrorCallback errorCallback)
+	public IEnumerator Exchange(string exchangeId, SuccessCallback callback, ErrorCallback errorCallback = null)
 	{
 		string cmd = "/exchanges/" + exchangeId;
 
@@ -415,7 +415,7 @@ public class PelveVioCMD : MonoBehaviour
 	}
 
 	// 친구 목록.
-	public IEnumerator GetFriends(SuccessCallback callback, bool showIndicator)
+	public IEnumerator GetFriends(SuccessCallback callback, bool showIndicator = true)
 	{
 		string cmd = "/friends";
 		
@@ -435,7 +435,7 @@ public class PelveVioCMD : MonoBehaviour
 	}
 	
 	// 친구 요청 목록.
-	public IEnumerator GetRecvFriendRequests(SuccessCallback callback, bool showIndicator)
+	public IEnumerator GetRecvFriendRequests(SuccessCallback callback, bool showIndicator = true)
 	{
 		string cmd = "/friends/requests/@recv";
 		
@@ -732,7 +732,7 @@ public class PelveVioCMD : MonoBehaviour
 	}
 
 	// 인벤토리.
-	public IEnumerator GetInventory(SuccessCallback callback, bool showIndicator)
+	public IEnumerator GetInventory(SuccessCallback callback, bool showIndicator = true)
 	{
 		string cmd = "/inventory";
 		string text = string.Empty;

@@ -241,14 +241,37 @@ namespace UnityEngine
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
+    /// <summary>A clip of an Animation; setting its time moves the playing clip to that point.</summary>
+    public class AnimationState
+    {
+        internal Animation owner;
+        internal string name;
+
+        public float normalizedTime
+        {
+            get { return owner.Playing == name ? Mathf.Clamp01(1f - (owner.endsAt - Time.time) / Animation.ClipLength) : 0f; }
+            set { if (owner.Playing == name) owner.endsAt = Time.time + (1f - value) * Animation.ClipLength; }
+        }
+    }
+
     /// <summary>A played clip ends after a short time; what it shows is not drawn.</summary>
     public class Animation : Behaviour
     {
         public const float ClipLength = 0.5f;
-        private float endsAt = -1f;
+        internal float endsAt = -1f;
+        private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
         public string Playing { get; private set; }
         public bool isPlaying { get { return Playing != null && Time.time < endsAt; } }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState { owner = this, name = name };
+                return s;
+            }
+        }
 
         public bool Play() { return Play(null, PlayMode.StopSameLayer); }
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
@@ -269,7 +292,7 @@ namespace UnityEngine
         public string State { get; private set; }
         public Vector3 LookAtPosition { get; private set; }
         public float LookAtWeight { get; private set; }
-        public void Play(string stateName) { State = stateName; }
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { State = stateName; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
         public void SetLookAtPosition(Vector3 p) { LookAtPosition = p; }

@@ -198,12 +198,15 @@ namespace UnityEngine.Networking
     }
 }
 
-namespace UnityEngine.Networking.NetworkSystem
+namespace UnityEngine.Networking
 {
-    public class ErrorMessage : MessageBase
+    public static class NetworkSystem
     {
-        public int errorCode;
-        public override void Deserialize(NetworkReader reader) { errorCode = reader.ReadUInt16(); }
-        public override void Serialize(NetworkWriter writer) { writer.Write((ushort)errorCode); }
+        public class ErrorMessage : MessageBase
+        {
+            public int errorCode;
+            public override void Deserialize(NetworkReader reader) { errorCode = reader.ReadUInt16(); }
+            public override void Serialize(NetworkWriter writer) { writer.Write((ushort)errorCode); }
+        }
     }
 }
