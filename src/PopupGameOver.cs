@@ -108,8 +108,8 @@ public class PopupGameOver : UIFullScreenPopup
             _lbTeamOther.text = GlobalData.Instance.MatchSuccess.OpponentTeamName;
             // Server scores are home/away based, so they are mapped to mine/other by this player's
             // side.
-            _lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == HOME_AWAY.HOME ? GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty : GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty;
-            _lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == HOME_AWAY.HOME ? GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty : GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty;
+            _lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty : GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty;
+            _lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty : GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty;
         }
         // 리플레이의 경우
         else if (GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY)

@@ -39,9 +39,9 @@ public class Scoreboard : MonoBehaviour {
             _listGoDotOut[i].SetActive(true);
         }
 
-        // In career mode, HomeAway 0 means the player is home, so "mine" shows the home score. In
+        // In a live match, HomeAway 0 means the player is home, so "mine" shows the home score. In
         // a replay, "mine" is always the home team.
-        if (GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.CAREER) {
+        if (GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH) {
 			_lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty );
 			_lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty );
 		} else if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
@@ -60,9 +60,9 @@ public class Scoreboard : MonoBehaviour {
 	/// </summary>
 	public void AddScore() {
 		int scoreMoney = 0;
-		// scoreMoney holds the target score. In career mode it is set once from the player's side,
+		// scoreMoney holds the target score. In a live match it is set once from the player's side,
 		// and in a replay it is overwritten per side below.
-		if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.CAREER ) {
+		if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH ) {
 			scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.HomeScore : GamePlayManager.Instance.PlayResultMsg.AwayScore;
 		}
 		if( GamePlayManager.Instance.IsOffense() ) {
