@@ -11,8 +11,18 @@ public class DoOnMainThread : MonoBehaviour
 
     public virtual void Update()
     {
-        // Drains the whole queue each frame, including items added while draining.
-        while (ExecuteOnMainThread.Count > 0)
-            ExecuteOnMainThread.Dequeue().Invoke();
+        // Drains the whole queue each frame, including items added while draining. Other threads
+        // add to it, so it is read under its lock and each item runs outside it.
+        while (true)
+        {
+            Action work;
+            lock (ExecuteOnMainThread)
+            {
+                if (ExecuteOnMainThread.Count == 0)
+                    break;
+                work = ExecuteOnMainThread.Dequeue();
+            }
+            work.Invoke();
+        }
     }
 }

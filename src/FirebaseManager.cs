@@ -78,6 +78,18 @@ public class FirebaseManager : MonoBehaviour
         get { return _instance; }
     }
 
+    /// <summary>
+    /// Task continuations run on a worker thread, and the game's objects may only be used from the
+    /// main thread, so each continuation's work is handed to DoOnMainThread's queue.
+    /// </summary>
+    private static void OnMainThread(Action work)
+    {
+        lock (DoOnMainThread.ExecuteOnMainThread)
+        {
+            DoOnMainThread.ExecuteOnMainThread.Enqueue(work);
+        }
+    }
+
     public void Start()
     {
         DontDestroyOnLoad(gameObject);
@@ -193,9 +205,8 @@ public class FirebaseManager : MonoBehaviour
             Task<Google.GoogleSignInUser> signInTask = Google.GoogleSignIn.DefaultInstance.SignIn();
             var signInCompleted = new TaskCompletionSource<Firebase.Auth.FirebaseUser>();
 
-            // Continuations may run off the Unity main thread, so anything touching Unity objects
-            // here depends on how the task scheduler is set up.
-            signInTask.ContinueWith(task =>
+            // Continuations run off the main thread, so their work goes through OnMainThread.
+            signInTask.ContinueWith(task => OnMainThread(() =>
             {
                 if (task.IsCanceled)
                 {
@@ -229,7 +240,7 @@ public class FirebaseManager : MonoBehaviour
                     {
                         Credential credential = GoogleAuthProvider.GetCredential(_googlIdToken, null);
 
-                        auth.SignInWithCredentialAsync(credential).ContinueWith(authTask =>
+                        auth.SignInWithCredentialAsync(credential).ContinueWith(authTask => OnMainThread(() =>
                         {
                             if (authTask.IsCanceled)
                             {
@@ -266,10 +277,10 @@ public class FirebaseManager : MonoBehaviour
                             Google.GoogleSignIn.DefaultInstance.SignOut();
 
                             Authenticate(LOGIN_METHOD.GOOGLE_LOGIN);
-                        });
+                        }));
                     }
                 }
-            });
+            }));
         }
     }
 
@@ -326,7 +337,7 @@ public class FirebaseManager : MonoBehaviour
             {
                 Credential credential = FacebookAuthProvider.GetCredential(AccessToken.CurrentAccessToken.TokenString);
 
-                auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+                auth.SignInWithCredentialAsync(credential).ContinueWith(task => OnMainThread(() => {
                     
                     if (task.IsCanceled)
                     {
@@ -354,7 +365,7 @@ public class FirebaseManager : MonoBehaviour
                     FB.LogOut();
 
                     Authenticate(LOGIN_METHOD.FACEBOOK_LOGIN);
-                });
+                }));
             }
         }
         else
@@ -401,7 +412,7 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            auth.SignInAnonymouslyAsync().ContinueWith(task => {
+            auth.SignInAnonymouslyAsync().ContinueWith(task => OnMainThread(() => {
                 if (task.IsCanceled)
                 {
                     Debug.LogError("SignInAnonymouslyAsync was canceled.");
@@ -424,7 +435,7 @@ public class FirebaseManager : MonoBehaviour
                     newUser.DisplayName, newUser.UserId);
 
                 Authenticate(LOGIN_METHOD.ANONYMOUS_LOGIN);
-            });
+            }));
         }
     }
 
@@ -439,7 +450,7 @@ public class FirebaseManager : MonoBehaviour
 
         Task<string> task = User.TokenAsync(true);
 
-        task.ContinueWith(ttask => {
+        task.ContinueWith(ttask => OnMainThread(() => {
             if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
             {
                 result = ttask.Result;
@@ -475,7 +486,7 @@ public class FirebaseManager : MonoBehaviour
                     new PelveVioCMD.SuccessCallback(ProcessAuth),
                     new PelveVioCMD.ErrorCallback(ProcessAuthError)));
             }
-        });
+        }));
     }
 
     public void ProcessAuth(JsonData data)
@@ -599,7 +610,7 @@ public class FirebaseManager : MonoBehaviour
             // guest's data to the new account.
             _strGuestUid = auth.CurrentUser.UserId;
 
-            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => {
+            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => OnMainThread(() => {
                 if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted)
                 {
                     Debug.Log("Link With Facebook Success");
@@ -608,7 +619,7 @@ public class FirebaseManager : MonoBehaviour
                     string result = "null";
                     Task<string> taskAuthToken = User.TokenAsync(true);
 
-                    taskAuthToken.ContinueWith(ttask =>
+                    taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
                     {
                         if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
                         {
@@ -629,7 +640,7 @@ public class FirebaseManager : MonoBehaviour
                             false,
                             new PelveVioCMD.SuccessCallback(ProcessTransit),
                             new PelveVioCMD.ErrorCallback(ProcessTransitError)));
-                    });
+                    }));
                 }
                 else
                 {
@@ -639,7 +650,7 @@ public class FirebaseManager : MonoBehaviour
                     // user; the popup offers signing into that account instead.
                     PopupCommonConfirm.Create("PopupCommonConfirm_03", OnConfirmTransit, OnCancelTransit, true, true);
                 }
-            });
+            }));
         }
     }
 
@@ -656,7 +667,7 @@ public class FirebaseManager : MonoBehaviour
         {
             _strGuestUid = auth.CurrentUser.UserId;
 
-            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => {
+            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => OnMainThread(() => {
 
                 if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted)
                 {
@@ -666,7 +677,7 @@ public class FirebaseManager : MonoBehaviour
                     string result = "null";
                     Task<string> taskAuthToken = User.TokenAsync(true);
 
-                    taskAuthToken.ContinueWith(ttask =>
+                    taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
                     {
                         if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
                         {
@@ -689,7 +700,7 @@ public class FirebaseManager : MonoBehaviour
                             false,
                             new PelveVioCMD.SuccessCallback(ProcessTransit),
                             new PelveVioCMD.ErrorCallback(ProcessTransitError)));
-                    });
+                    }));
                 }
                 else
                 {
@@ -697,7 +708,7 @@ public class FirebaseManager : MonoBehaviour
                     Indicator.Instance.Hide();
                     PopupCommonConfirm.Create("PopupCommonConfirm_03", OnConfirmTransit, OnCancelTransit, true, true);
                 }
-            });
+            }));
         }
     }
     #endregion
@@ -736,7 +747,7 @@ public class FirebaseManager : MonoBehaviour
 
         // Signing in replaces the guest session; the saved guest uid is passed to the server with
         // the flag set to true.
-        auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+        auth.SignInWithCredentialAsync(credential).ContinueWith(task => OnMainThread(() => {
             Debug.Log("START SIGN IN");
 
             if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted)
@@ -752,7 +763,7 @@ public class FirebaseManager : MonoBehaviour
                 string result = "null";
                 Task<string> taskAuthToken = User.TokenAsync(true);
 
-                taskAuthToken.ContinueWith(ttask =>
+                taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
                 {
                     if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
                     {
@@ -772,7 +783,7 @@ public class FirebaseManager : MonoBehaviour
                         true,
                         new PelveVioCMD.SuccessCallback(ProcessTransit),
                         new PelveVioCMD.ErrorCallback(ProcessTransitError)));
-                });
+                }));
             }
             else
             {
@@ -788,7 +799,7 @@ public class FirebaseManager : MonoBehaviour
                 // Any failure resets to a clean signed-out state and reloads the title scene.
                 LevelManager.Instance.LoadLevel(LevelManager.SCENE.TITLE);
             }
-        });
+        }));
     }
 
     public void ProcessTransit(JsonData data)

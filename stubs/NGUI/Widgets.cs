@@ -154,7 +154,8 @@ public class UIToggle : MonoBehaviour
         }
     }
 
-    private void Set(bool state)
+    /// <summary>Turns the toggle on or off, as a tap does.</summary>
+    public void Set(bool state)
     {
         if (!state && mValue && group != 0 && !optionCanBeNone && !Group().Any(t => t != this && t.mValue)) return;
         mValue = state;
