@@ -17,6 +17,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        ConnectServers(Environment.GetEnvironmentVariable("GAME_SERVER"));
         Scenes.Register();
         SceneManager.LoadScene((int)LevelManager.SCENE.INIT);
         RunFrames(0.5f);
@@ -38,6 +39,19 @@ public static class Program
         }
         Application.Quit();
         return 0;
+    }
+
+    /// <summary>
+    /// Points the addresses that the game names at the servers' stand-in: the one given (the
+    /// setting GAME_SERVER, such as http://127.0.0.1:5100), or one started here on a free port.
+    /// </summary>
+    public static string ConnectServers(string server)
+    {
+        if (string.IsNullOrEmpty(server))
+            server = DuelServer.Program.Start(0).Urls.First();
+        UnityEngine.Networking.UrlMap.Map("https://duel-server.example/", server + "/");
+        UnityEngine.Networking.UrlMap.Map("https://matchmaking.example/", server + "/");
+        return server;
     }
 
     public static void RunFrames(float seconds)
