@@ -78,6 +78,8 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         /// <summary>Stands for content that isn't written: asked for a component it lacks, it adds it.</summary>
         internal bool placeholder;
+        /// <summary>A placeholder made for an unset serialized field.</summary>
+        internal bool forField;
         /// <summary>Made by a scene or a prefab: its components' unset serialized fields get placeholders.</summary>
         internal bool content;
         /// <summary>A prefab asset: outside the world, never alive.</summary>
@@ -382,6 +384,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.placeholder = src.placeholder;
+            go.forField = src.forField;
             go.content = src.content;
             map[src] = go;
             map[src.transform] = go.transform;

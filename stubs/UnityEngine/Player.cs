@@ -188,12 +188,8 @@ namespace UnityEngine
             return fields;
         }
 
-        private const int MaxPlaceholderDepth = 4;
-
         private static void FillPlaceholders(Component c)
         {
-            int depth = 0;
-            for (Transform t = c.transform; t != null && t.gameObject.placeholder; t = t.parent) depth++;
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
                 Type ft = f.FieldType;
@@ -203,10 +199,11 @@ namespace UnityEngine
                 if (ft == typeof(string)) f.SetValue(c, "");
                 else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-                else if (depth < MaxPlaceholderDepth && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
+                else if ((ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
                 {
                     if (ft != typeof(GameObject) && ft != typeof(Transform) && OnAncestors(c.transform, ft)) continue;
                     GameObject child = NewPlaceholder(f.Name);
+                    child.forField = true;
                     child.transform.SetParent(c.transform, false);
                     if (ft == typeof(GameObject)) f.SetValue(c, child);
                     else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
@@ -215,10 +212,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A placeholder made for a field of that type already stands above: one more would never end.</summary>
         private static bool OnAncestors(Transform t, Type type)
         {
             for (; t != null; t = t.parent)
-                if (t.gameObject.components.Any(x => x.GetType() == type)) return true;
+                if (t.gameObject.forField && t.gameObject.components.Any(x => x.GetType() == type)) return true;
             return false;
         }
 
