@@ -50,9 +50,12 @@ public class AceTimer : MonoBehaviour
 		return _isCounting;
 	}
 
+	/// <summary>
+	/// Time left is shown rounded up, time passed rounded down.
+	/// </summary>
 	private void ShowTime()
 	{
-		int seconds = Mathf.CeilToInt(_time);
+		int seconds = _isCountDown ? Mathf.CeilToInt(_time) : Mathf.FloorToInt(_time);
 		if (_timerType == TIMER_TYPE.TIMER_PRESET)
 			_lbTime.text = seconds.ToString();
 		else

@@ -147,16 +147,13 @@ public class UIToggle : MonoBehaviour
     public bool value
     {
         get { return mStarted ? mValue : startsActive; }
-        set
-        {
-            if (!mStarted) startsActive = value;
-            Set(value);
-        }
+        set { Set(value); }
     }
 
-    /// <summary>Turns the toggle on or off, as a tap does.</summary>
+    /// <summary>Turns the toggle on or off, as a tap does; before it starts, it sets how it starts.</summary>
     public void Set(bool state)
     {
+        if (!mStarted) { startsActive = state; return; }
         if (!state && mValue && group != 0 && !optionCanBeNone && !Group().Any(t => t != this && t.mValue)) return;
         mValue = state;
         if (state && group != 0)
@@ -171,9 +168,7 @@ public class UIToggle : MonoBehaviour
 
     private void Start()
     {
-        if (mStarted) return;
         mStarted = true;
-        mValue = !startsActive;
         Set(startsActive);
     }
 }

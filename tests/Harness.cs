@@ -1,0 +1,74 @@
+// What the tests share: a clean world in a fresh data folder, the frame loop, the start's scene
+// table and commands, and the servers' stand-in on a free loopback port.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Harness : IDisposable
+{
+    protected Harness()
+    {
+        foreach (GameObject root in Player.Roots) UnityEngine.Object.DestroyImmediate(root);
+        Player.Exceptions.Clear();
+        Time.timeScale = 1f;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "duel-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(Player.Exceptions);
+    }
+
+    /// <summary>Runs frames of game time without waiting for the clock.</summary>
+    protected static void Frames(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += Program.FrameTime) Player.Frame(Program.FrameTime);
+    }
+
+    /// <summary>Loads a scene built by build, as the engine loads one of the table.</summary>
+    protected static void Scene(Action build)
+    {
+        SceneManager.Register(99, "Test", build);
+        SceneManager.Load(99);
+    }
+
+    /// <summary>The game as the start runs it, against a servers' stand-in of its own, on its title.</summary>
+    protected static void Boot()
+    {
+        Program.ConnectServers(null);
+        Scenes.Register();
+        SceneManager.LoadScene((int)LevelManager.SCENE.INIT);
+        Until(() => TitleSceneManager.Instance != null);
+        Program.RunFrames(Program.FrameTime);
+    }
+
+    /// <summary>Agrees to the terms and signs in as a guest, up to the lobby's home.</summary>
+    protected static void SignIn()
+    {
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+    }
+
+    protected static string Run(params string[] commands)
+    {
+        return string.Concat(commands.Select(Program.Command));
+    }
+
+    protected static string Screen() { return Program.Screen(); }
+
+    /// <summary>Runs the frame loop, in real time so that replies come in, until the condition holds.</summary>
+    protected static void Until(Func<bool> condition, float seconds = 10f)
+    {
+        for (float t = 0f; !condition(); t += Program.FrameTime)
+        {
+            Assert.True(t < seconds, "timed out; the screen:\n" + Screen());
+            Program.RunFrames(Program.FrameTime);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// The start, the title and sign-in, run through the start's scene table and typed commands.
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SignInTests : Harness
+{
+    [Fact]
+    public void TheStartReachesTheTitleAndAsksForTheTermsFirst()
+    {
+        Boot();
+
+        Assert.Contains("popups: PopupTerms", Screen());
+        Run("click UIToggle#1.Set true", "click PopupTerms.CheckToggles");
+        Assert.Contains("popups: PopupTerms", Screen());
+        Run("click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "wait 0.6");
+        Assert.Contains("popups: none", Screen());
+    }
+
+    [Fact]
+    public void AGuestSignsInToTheLobbyAndTheNextStartSignsInAgain()
+    {
+        SignIn();
+        string home = Screen();
+        Assert.Contains("UILobby/StatusBar/_lbAp: 300", home);
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", home);
+
+        Boot();
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", Screen());
+    }
+
+    [Fact]
+    public void AGoogleAccountGetsATeamOfItsOwn()
+    {
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGoogleLogin");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+
+        Assert.Equal(GameContext.AUTH_TYPE.AUTH_TYPE_USER, GameContext.Instance.AuthType);
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", Screen());
+    }
+}
