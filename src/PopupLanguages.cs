@@ -62,7 +62,7 @@ public class PopupLanguages : UIFullScreenPopup
     /// Closing the popup applies the choice. The first checked toggle wins and English is the
     /// default.
     /// </summary>
-    public void OnClickClose()
+    public override void OnClickClose()
     {
         SystemLanguage language = SystemLanguage.English;
 

@@ -15,6 +15,7 @@ public abstract class Harness : IDisposable
     {
         foreach (GameObject root in Player.Roots) UnityEngine.Object.DestroyImmediate(root);
         Player.Exceptions.Clear();
+        DoOnMainThread.ExecuteOnMainThread.Clear();
         Time.timeScale = 1f;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "duel-tests", Guid.NewGuid().ToString("N"));
     }
@@ -37,10 +38,12 @@ public abstract class Harness : IDisposable
         SceneManager.Load(99);
     }
 
-    /// <summary>The game as the start runs it, against a servers' stand-in of its own, on its title.</summary>
-    protected static void Boot()
+    private string server;
+
+    /// <summary>The game as the start runs it, against the test's own servers' stand-in, on its title.</summary>
+    protected void Boot()
     {
-        Program.ConnectServers(null);
+        server = Program.ConnectServers(server);
         Scenes.Register();
         SceneManager.LoadScene((int)LevelManager.SCENE.INIT);
         Until(() => TitleSceneManager.Instance != null);
@@ -48,7 +51,7 @@ public abstract class Harness : IDisposable
     }
 
     /// <summary>Agrees to the terms and signs in as a guest, up to the lobby's home.</summary>
-    protected static void SignIn()
+    protected void SignIn()
     {
         Boot();
         Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");

@@ -39,4 +39,50 @@ public class SignInTests : Harness
         Assert.Equal(GameContext.AUTH_TYPE.AUTH_TYPE_USER, GameContext.Instance.AuthType);
         Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", Screen());
     }
+
+    [Fact]
+    public void AFacebookAccountSignsIn()
+    {
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickFacebookLogin");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+
+        Assert.Equal(FirebaseManager.LOGIN_METHOD.FACEBOOK_LOGIN, GameContext.Instance.LastLoginMethod);
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", Screen());
+    }
+
+    [Fact]
+    public void AGuestLinkedToGoogleKeepsItsTeam()
+    {
+        SignIn();
+        Run("click UIHome.OnClickSetting", "click PopupOption.OnClickGoogle");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && GameContext.Instance.LastLoginMethod == FirebaseManager.LOGIN_METHOD.GOOGLE_LOGIN && Screen().Contains("_lbTeamName"));
+
+        Assert.False(FirebaseManager.Instance.auth.CurrentUser.IsAnonymous);
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team4", Screen());
+    }
+
+    [Fact]
+    public void ResumingRefreshesTheSignIn()
+    {
+        SignIn();
+        Boot();
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+        string token = PelveVio.Instance.GetDuelToken();
+
+        Run("pause", "resume");
+        Until(() => PelveVio.Instance.GetDuelToken() != token);
+
+        Assert.Contains("UILobby/StatusBar/_lbAp: 300", Screen());
+    }
+
+    [Fact]
+    public void ChangingTheLanguageReloadsTheLobbyInIt()
+    {
+        SignIn();
+        Run("click UIHome.OnClickSetting", "click PopupOption.OnClickLanguage", "click UIToggle#7.Set true", "key Escape");
+        Until(() => Screen().Contains("_lpCardName: 카드 01"));
+
+        Assert.Equal("KO", PlayerPrefManager.Instance.GetStringForKey("lang"));
+    }
 }

@@ -147,6 +147,10 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
+        /// <summary>What a prefab that isn't written holds, as a start's table gives it: build fills the blank prefab.</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; loaded.Remove(path); }
 
         /// <summary>The folder that stands for the game's Resources: the setting GAME_RESOURCES_PATH, or the build output's copy of src/Resources.</summary>
         public static string Folder = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -162,6 +166,8 @@ namespace UnityEngine
                 GameObject prefab = Player.NewPlaceholder(Path.GetFileName(path));
                 Player.RemoveRoot(prefab);
                 prefab.asset = true;
+                if (prefabs.TryGetValue(path, out Action<GameObject> build))
+                    using (Player.Building()) build(prefab);
                 o = prefab;
             }
             else
