@@ -113,7 +113,15 @@ public static class Program
     private static object Convert(string word, Type type)
     {
         if (type.IsEnum) return Enum.Parse(type, word);
+        if (type == typeof(GameObject)) return FindObject(word);
         return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The active object whose path ends with the given name or path.</summary>
+    private static GameObject FindObject(string path)
+    {
+        return Player.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+            .FirstOrDefault(g => ("/" + Path(g.transform)).EndsWith("/" + path)) ?? throw new ArgumentException("no active object " + path);
     }
 
     private static System.Collections.Generic.IEnumerable<MonoBehaviour> ActiveComponents()

@@ -129,6 +129,8 @@ namespace UnityEngine
         {
             Component c = AddComponentInternal(type);
             if (activeInHierarchy && !Player.BuildingContent) Player.Awaken(c);
+            // Content that isn't written comes with its fields, awake or not.
+            else if (content && !Player.BuildingContent) Player.FillPlaceholders(c);
             return c;
         }
 

@@ -188,7 +188,7 @@ namespace UnityEngine
             return fields;
         }
 
-        private static void FillPlaceholders(Component c)
+        internal static void FillPlaceholders(Component c)
         {
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
