@@ -222,6 +222,10 @@ public static class Backend
             team.schedules.Remove(schedule);
             Take(team, schedule.takeList);
         }
+        // The home plate reward's next ticket comes an hour later.
+        if (exchangeId == World.Constant("homePlateRewardExchange"))
+            team.schedules.Add(new Schedule { tag = World.Constant("homePlateRewardTag"), time = World.Now + 3600 * 1000,
+                takeList = new JsonArray(new JsonObject { ["assetCode"] = World.Constant("homePlateRewardTicketAssetCode"), ["cnt"] = 1 }) });
         return new JsonObject { ["takeResults"] = Take(team, exchange["takeList"].AsArray()) };
     }
 
@@ -236,7 +240,7 @@ public static class Backend
         JsonObject product = Product(productId) ?? throw new Fail("NOT_EXIST_PRODUCT");
         if (string.IsNullOrEmpty(r["receipt"]) || !r["receipt"].Contains("TransactionID")) throw new Fail("INVALID_RECEIPT");
         JsonObject exchange = World.Exchange((string)product["exchangeId"]);
-        return new JsonObject { ["takeResults"] = Take(r.team, exchange["takeList"].AsArray()) };
+        return new JsonObject { ["result"] = new JsonObject { ["takeResults"] = Take(r.team, exchange["takeList"].AsArray()) } };
     }
 
     private static JsonNode RecvSchedule(Team team, string tag)

@@ -260,12 +260,20 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A played clip ends after a short time; what it shows is not drawn.</summary>
+    /// <summary>
+    /// A played clip ends after a short time; what it shows is not drawn. The clips are not here:
+    /// the animation events that a clip would send when it ends are given by AddClipEvent, as the
+    /// clip asset would hold them.
+    /// </summary>
     public class Animation : Behaviour
     {
         public const float ClipLength = 0.5f;
+        private static readonly List<Animation> playing = new List<Animation>();
         internal float endsAt = -1f;
         private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        [SerializeField] private List<string> clipEvents = new List<string>();
+
+        static Animation() { Player.OnFrame(EndClips); }
 
         public string Playing { get; private set; }
         public bool isPlaying { get { return Playing != null && Time.time < endsAt; } }
@@ -279,6 +287,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>When the clip (null: the default clip) ends, functionName is sent to the object.</summary>
+        public void AddClipEvent(string clip, string functionName) { clipEvents.Add((clip ?? "") + ":" + functionName); }
+
         public bool Play() { return Play(null, PlayMode.StopSameLayer); }
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(PlayMode mode) { return Play(null, mode); }
@@ -286,10 +297,23 @@ namespace UnityEngine
         {
             Playing = animation ?? "";
             endsAt = Time.time + ClipLength;
+            if (!playing.Contains(this)) playing.Add(this);
             return true;
         }
         public void Rewind() { endsAt = Time.time + ClipLength; }
         public void Stop() { Playing = null; }
+
+        private static void EndClips()
+        {
+            foreach (Animation a in playing.ToArray())
+            {
+                if (a.destroyed || a.Playing == null) { playing.Remove(a); continue; }
+                if (Time.time < a.endsAt || !a.gameObject.activeInHierarchy) continue;
+                playing.Remove(a);
+                foreach (string e in a.clipEvents.Where(e => e.StartsWith(a.Playing + ":")).ToList())
+                    a.gameObject.SendMessage(e.Substring(a.Playing.Length + 1));
+            }
+        }
     }
 
     public class Animator : Behaviour
