@@ -101,7 +101,15 @@ public static class Program
         if (button != null && !button.isEnabled) return typeName + " is disabled\n";
 
         MethodInfo m = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+            ?? component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length > 0 && x.GetParameters().Last().ParameterType == typeof(string));
+        if (m != null && args.Length > m.GetParameters().Length)
+        {
+            // The words past the method's other arguments make up its last, text argument.
+            int count = m.GetParameters().Length;
+            args = args.Take(count - 1).Append(string.Join(" ", args.Skip(count - 1))).ToArray();
+        }
         if (m == null) return "no method " + typeName + "." + method + "\n";
         ParameterInfo[] ps = m.GetParameters();
         object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();

@@ -160,6 +160,7 @@ public class PopupProfile : UIFullScreenPopup
         IDictionary dur = data;
         int teamId = AceUtil.Instance.GetIntJsonData(data, dur, "friendTeamId");
         GameContext.Instance.RemoveFriend(teamId);
+        UILobby.Instance.RemoveFriend(teamId);
         _goBtnRemove.SetActive(false);
     }
 

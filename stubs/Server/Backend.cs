@@ -46,7 +46,7 @@ public static class Backend
         Route("GET", "/deck", (r, m) => r.team.Deck());
         Route("POST", "/deck/@all", (r, m) => ChangeDeck(r));
         Route("POST", "/deck/lvUp/(\\w+)", (r, m) => LvUp(r.team, m.Groups[1].Value));
-        Route("GET", "/main", (r, m) => new JsonObject { ["postboxNoti"] = r.team.messages.Count, ["friendReqNoti"] = r.team.requests.Count });
+        Route("GET", "/main", (r, m) => new JsonObject { ["postboxNoti"] = r.team.messages.Count(x => x.isNew), ["friendReqNoti"] = r.team.requests.Count });
         Route("GET", "/teams/@me", (r, m) => new JsonObject { ["team"] = r.team.Info() });
         Route("GET", "/teams/(\\d+)", (r, m) => new JsonObject { ["teamDetail"] = (World.ById(int.Parse(m.Groups[1].Value)) ?? throw new Fail("NOT_EXIST_TEAM")).Detail() });
         Route("POST", "/teams/@me/teamName", (r, m) => ChangeName(r));
@@ -310,12 +310,15 @@ public static class Backend
                                 ["gifts"] = new JsonArray(team.messages.Where(m => m.isGift).Select(m => (JsonNode)Entry(m)).ToArray()) };
     }
 
-    /// <summary>Collecting a mail or gift gives its assets and takes it out of the postbox.</summary>
+    /// <summary>Collecting a mail or gift gives its assets, once.</summary>
     private static JsonNode Collect(Team team, bool gift, int id)
     {
         Message m = team.messages.FirstOrDefault(x => x.id == id && x.isGift == gift);
         if (m == null) throw new Fail(gift ? "NOT_EXIST_GIFT" : "NOT_EXIST_MAIL");
-        team.messages.Remove(m);
+        if (!m.isNew) throw new Fail("ALREADY_RECV_MAIL");
+        // A mail stays in the postbox, read; a gift leaves it.
+        m.isNew = false;
+        if (gift) team.messages.Remove(m);
         team.Add(m.assetCode, m.cnt);
         return Postbox(team);
     }
@@ -324,7 +327,7 @@ public static class Backend
     private static JsonNode ChangeName(Request r)
     {
         string name = r["newTeamName"] ?? "";
-        if (!Regex.IsMatch(name, "^[\\p{L}\\p{N} ]{2,12}$") || World.Teams.Any(t => t.teamName == name)) throw new Fail("INVALID_TEAM_NAME");
+        if (!Regex.IsMatch(name, "^[\\p{L}\\p{N} ]{2,15}$") || World.Teams.Any(t => t.teamName == name)) throw new Fail("INVALID_TEAM_NAME");
         string ticket = World.Constant("changeTeamNameTicket");
         if (r.team.Count(ticket) <= 0) throw new Fail("CANNOT_CHANGE_TEAM_NAME");
         r.team.Spend(ticket, 1);

@@ -182,7 +182,7 @@ public static class World
         foreach (JsonNode m in newTeam["mails"].AsArray())
             team.messages.Add(new Message { id = nextMessageId++, title = (string)m["title"], content = (string)m["contents"], assetCode = (string)m["assetCode"], cnt = (int)m["cnt"], recvDate = Now });
         foreach (JsonNode g in newTeam["gifts"].AsArray())
-            team.messages.Add(new Message { id = nextMessageId++, isGift = true, title = (string)g["title"], content = "", assetCode = (string)g["assetCode"], cnt = (int)g["cnt"], recvDate = Now });
+            team.messages.Add(new Message { id = nextMessageId++, isGift = true, title = (string)g["title"], content = "", assetCode = (string)g["assetCode"], cnt = (int)g["cnt"], recvDate = Now - 1000 });
         Teams.Add(team);
         // A team of the world that asks for friendship asks every new team.
         if (uid != null) foreach (Team other in Teams.Where(t => t.asksFriendship)) team.requests[other.teamId] = Now;

@@ -1,0 +1,146 @@
+// The lobby's other jobs: friends and profiles, the ranking, the postbox, the options, the team
+// name, the tutorial and quitting.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LobbyTests : Harness
+{
+    private static int Own(string assetCode)
+    {
+        InventoryAsset asset = GameContext.Instance.Inventory.GetOwnAsset(assetCode);
+        return asset == null ? 0 : asset.GetTotalCnt();
+    }
+
+    private void OpenSocial()
+    {
+        SignIn();
+        Run("click UILobby.OnClickSocial");
+        Until(() => Screen().Contains("_lbMyInviteId"));
+    }
+
+    [Fact]
+    public void TheSocialPageListsTheRequestAndAcceptingMakesAFriend()
+    {
+        OpenSocial();
+        Assert.Contains("_gridRequest/_goFriendRequestedSlot(Clone)/_labelName: Seaside Gulls", Screen());
+
+        Run("click FriendRequestedSlot.OnClickAccept");
+        Until(() => Screen().Contains("_gridFriend/_goFriendListSlot(Clone)/_labelName: Seaside Gulls"));
+        Assert.DoesNotContain("_gridRequest/", Screen());
+    }
+
+    [Fact]
+    public void DenyingARequestLeavesNoFriend()
+    {
+        OpenSocial();
+        Run("click FriendRequestedSlot.OnClickReject");
+        Until(() => !Screen().Contains("_gridRequest/"));
+        Assert.DoesNotContain("_gridFriend/", Screen());
+        Assert.Empty(GameContext.Instance.FriendList.friends);
+    }
+
+    [Fact]
+    public void InvitingByIdMakesAFriendAndRefusalsShowTheirAlerts()
+    {
+        OpenSocial();
+        Run("click UIInput.set_value FOXES02", "click UISocial.OnClickInvite");
+        Until(() => Screen().Contains("Friend request sent."));
+        Run("click PopupCommonAlert.OnClickedOK", "click UIInput.set_value NOBODY", "click UISocial.OnClickInvite");
+        Until(() => Screen().Contains("There is no team with that ID."));
+        Run("click PopupCommonAlert.OnClickedOK", "click UIInput.set_value FOXES02", "click UISocial.OnClickInvite");
+        Until(() => Screen().Contains("That team is already your friend."));
+    }
+
+    [Fact]
+    public void AFriendsProfileShowsItsDeckAndRemovingTakesItOffThePage()
+    {
+        OpenSocial();
+        Run("click FriendRequestedSlot.OnClickAccept");
+        Until(() => Screen().Contains("_goFriendListSlot(Clone)/_labelName"));
+
+        Run("click FriendListSlot.OnClickSlot");
+        Until(() => Screen().Contains("PopupProfile(Clone)/_lbUserName: Seaside Gulls"));
+        Assert.Contains("PopupProfile(Clone)/_gridDeckSlot/_goCardSlot(Clone)/_lpCardName: Card 08", Screen());
+        Run("click PopupProfile.OnClickRemoveFriend");
+        Until(() => !Screen().Contains("_goFriendListSlot(Clone)/_labelName"));
+        Assert.Empty(GameContext.Instance.FriendList.friends);
+    }
+
+    [Fact]
+    public void TheRankingListsTeamsByDuelPointsAndOpensTheirProfiles()
+    {
+        SignIn();
+        Run("click UIHome.OnClickRanking");
+        Until(() => Screen().Contains("popups: PopupRanking"));
+        string ranking = Screen();
+        Assert.True(ranking.IndexOf("Ice Bears") < ranking.IndexOf("Seaside Gulls") && ranking.IndexOf("Seaside Gulls") < ranking.IndexOf("Desert Foxes"));
+
+        Run("click RankingSlot.OnClickSlot");
+        Until(() => Screen().Contains("PopupProfile(Clone)/_lbUserName: Ice Bears"));
+    }
+
+    [Fact]
+    public void ThePostboxGivesAMailAndAGift()
+    {
+        SignIn();
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPost");
+        Until(() => Screen().Contains("popups: PopupNotice"));
+        Run("click NoticeMessageSlot#2.OnClickSlot");
+        Until(() => Screen().Contains("Here is some AP to start with."));
+        Run("click PopupNoticePage.OnClickCollect");
+        Until(() => Own("AP") == 400 && Screen().Contains("popups: PopupNotice\n"));
+
+        Run("click NoticeMessageSlot#1.OnClickSlot", "wait 0.2", "click PopupNoticePage.OnClickCollect");
+        Until(() => Own("CASH") == 35 && GameContext.Instance.PostBoxInfo.listMessage.Count == 1);
+        Assert.IsType<NoticeInfo>(GameContext.Instance.PostBoxInfo.listMessage[0]);
+    }
+
+    [Fact]
+    public void OptionTogglesAreKeptAndSigningOutGoesBackToTheTitle()
+    {
+        SignIn();
+        Run("click UIHome.OnClickSetting", "click UIToggle#1.Set false", "click PopupOption.OnToggleMusicChanged",
+            "click UIToggle#2.Set false", "click PopupOption.OnToggleSoundChanged", "click UIToggle#4.Set false", "click PopupOption.OnToggleVibChanged");
+        Assert.Equal(new[] { false, false, false }, new[] { "music_on", "sound_on", "vibration_on" }.Select(PlayerPrefManager.Instance.GetBoolForKey));
+        Assert.False(VibrationPlayer.Instance.IsEnabled());
+
+        Run("click PopupOption.SignOut");
+        Until(() => SceneManager.GetActiveScene().name == "Title" && Screen().Contains("Play as guest"));
+        Assert.Null(FirebaseManager.Instance.auth.CurrentUser);
+    }
+
+    [Fact]
+    public void TheTeamNameChangesOnceWithItsTicket()
+    {
+        SignIn();
+        Run("click UIHome.ShowNameChangePopup", "click UIInput.set_value Harbor Owls", "click PopupChangeName.OnClickConfirm");
+        Until(() => Screen().Contains("_lbTeamName: Harbor Owls"));
+
+        Run("click UIHome.ShowNameChangePopup", "click UIInput.set_value Night Owls", "click PopupChangeName.OnClickConfirm");
+        Until(() => Screen().Contains("A name change ticket is needed"));
+        Assert.Contains("_lbTeamName: Harbor Owls", Screen());
+    }
+
+    [Fact]
+    public void TheTutorialStepsAreKeptForTheTeam()
+    {
+        SignIn();
+        string key = "tutorial_progressed_" + GameContext.Instance.TeamInfo.teamId;
+        Assert.Contains("popups: PopupTutorial", Screen());
+        Run("click PopupTutorial.OnClickBG");
+        Until(() => PlayerPrefManager.Instance.GetIntForKey(key) == 1);
+        Assert.Contains("popups: none", Screen());
+    }
+
+    [Fact]
+    public void TheBackKeyOnTheHomeAsksToQuitAndQuits()
+    {
+        SignIn();
+        Run("click PopupTutorial.OnClickBG", "key Escape");
+        Assert.Contains("Quit the game?", Screen());
+        Run("click PopupCommonConfirm.OnClickedOK");
+        Assert.True(Application.HasQuit);
+    }
+}
