@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's settings and progress kept on the device. Music, sound, vibration and notifications
-/// start on; any other unset key reads as 0, false or "".
+/// start on and a turn's decision time at 10 seconds; any other unset key reads as 0, false or "".
 /// </summary>
 public class PlayerPrefManager : MonoBehaviour
 {
@@ -14,6 +14,11 @@ public class PlayerPrefManager : MonoBehaviour
 	}
 
 	private static readonly string[] _keysOnByDefault = { "music_on", "sound_on", "vibration_on", "noti_on" };
+
+	/// <summary>
+	/// Seconds to choose a card in a turn, until the player sets it (3 to 30).
+	/// </summary>
+	private const int DECISION_TIME = 10;
 
 	public int GetIntForKey(string key)
 	{
@@ -71,5 +76,7 @@ public class PlayerPrefManager : MonoBehaviour
 			if (!PlayerPrefs.HasKey(key))
 				SetBoolForKey(key, true);
 		}
+		if (!PlayerPrefs.HasKey("decision_time_01"))
+			SetIntForKey("decision_time_01", DECISION_TIME);
 	}
 }

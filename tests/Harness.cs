@@ -16,6 +16,10 @@ public abstract class Harness : IDisposable
         foreach (GameObject root in Player.Roots) UnityEngine.Object.DestroyImmediate(root);
         Player.Exceptions.Clear();
         DoOnMainThread.ExecuteOnMainThread.Clear();
+        DuelServer.Matchmaking.BotAfterSeconds = 2;
+        DuelServer.Matchmaking.TimeoutSeconds = 60;
+        DuelServer.MatchServer.RefuseLogins = false;
+        DuelServer.Duel.Innings = 3;
         Time.timeScale = 1f;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "duel-tests", Guid.NewGuid().ToString("N"));
     }
@@ -56,6 +60,14 @@ public abstract class Harness : IDisposable
         Boot();
         Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
         Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
+    }
+
+    /// <summary>Signs in and plays on the home until the game scene has dealt the first turn.</summary>
+    protected void StartMatch()
+    {
+        SignIn();
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
+        Until(() => GamePlayManager.Instance != null && GamePlayManager.Instance.TurnStartMsg != null, 20f);
     }
 
     protected static string Run(params string[] commands)

@@ -3,7 +3,8 @@
 // read line by line:
 //   var <name> int|string|gameobject   a variable the game sets through GetVariable
 //   wait <seconds>                     waits that long
-//   send <component type> <method>     calls the method on the scene's first active component of that type
+//   send <component type> <method>     calls the method on the scene's first active component of that
+//                                      type (or of a type derived from it); the runner's own object first
 // EnableBehavior runs the steps from the top; DisableBehavior stops them.
 using System;
 using System.Collections;
@@ -89,17 +90,24 @@ namespace BehaviorDesigner.Runtime
                     yield return new WaitForSeconds(float.Parse(step[1], CultureInfo.InvariantCulture));
                 else if (step[0] == "send")
                 {
-                    MonoBehaviour target = FindObjectsOfType(step[1]);
+                    MonoBehaviour target = FindOfType(step[1]);
                     if (target != null) target.SendMessage(step[2]);
                 }
             }
             running = null;
         }
 
-        private static MonoBehaviour FindObjectsOfType(string typeName)
+        private MonoBehaviour FindOfType(string typeName)
         {
-            return Player.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
-                               .FirstOrDefault(c => c.GetType().Name == typeName);
+            bool Is(MonoBehaviour c) { for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == typeName) return true; return false; }
+            return GetComponentsInParent().FirstOrDefault(Is)
+                ?? Player.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).FirstOrDefault(Is);
+        }
+
+        private IEnumerable<MonoBehaviour> GetComponentsInParent()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (MonoBehaviour c in t.GetComponents<MonoBehaviour>()) yield return c;
         }
     }
 }

@@ -33,6 +33,8 @@ public static class Program
         builder.WebHost.UseUrls("http://127.0.0.1:" + port);
         WebApplication app = builder.Build();
         app.MapMethods("/duel/api/{**path}", new[] { "GET", "POST" }, Backend.Handle);
+        app.MapMethods("/matchmaking/{**path}", new[] { "GET", "POST" }, Matchmaking.Handle);
+        MatchServer.Start();
         app.StartAsync().Wait();
         return app;
     }

@@ -1,0 +1,119 @@
+// Live matches: matchmaking, the match server's login, the turns and the end of the game.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MatchTests : Harness
+{
+    private static string Scene() { return SceneManager.GetActiveScene().name; }
+
+    [Fact]
+    public void PlayShowsTheMatchingPopupAndCancelCloses()
+    {
+        SignIn();
+        DuelServer.Matchmaking.BotAfterSeconds = double.PositiveInfinity;
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay", "key Escape");
+        Assert.Contains("popups: PopupMatch", Screen());
+
+        Until(() => Object.FindObjectOfType<PopupMatch>().GetComponentInChildren<UIButton>().isEnabled);
+        Run("key Escape");
+        Until(() => Screen().Contains("popups: none"));
+        Assert.Equal("Lobby", Scene());
+    }
+
+    [Fact]
+    public void AMatchFoundLeadsThroughLoadingToTheGameWithBothTeams()
+    {
+        SignIn();
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
+        Until(() => Scene() == "Loading", 20f);
+        Until(() => Scene() == "Game" && Screen().Contains("DeckBoardAway/_lbTeamName"), 20f);
+
+        string game = Screen();
+        Assert.Contains("DeckBoardAway/_lbTeamName: Desert Foxes", game);
+        Assert.Equal("Team4", GlobalData.Instance.MatchSuccess.MyTeamName);
+    }
+
+    [Fact]
+    public void NoMatchInTimeShowsTheTimeOutAlert()
+    {
+        SignIn();
+        DuelServer.Matchmaking.BotAfterSeconds = double.PositiveInfinity;
+        DuelServer.Matchmaking.TimeoutSeconds = 1;
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
+        Until(() => Screen().Contains("No match was found."));
+        Assert.Contains("popups: PopupCommonAlert", Screen());
+    }
+
+    [Fact]
+    public void ARefusedLoginShowsTheErrorAndGoesBackToTheLobby()
+    {
+        SignIn();
+        DuelServer.MatchServer.RefuseLogins = true;
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
+        Until(() => Screen().Contains("popups: PopupError"), 20f);
+        Until(() => Scene() == "Lobby" && Screen().Contains("_lbTeamName"));
+        Assert.False(CNetworkManager.Instance.IsConnected());
+    }
+
+    [Fact]
+    public void ChoosingACardPlaysTheTurnAndTheNextOneIsDealt()
+    {
+        StartMatch();
+        SCTurnStart first = GamePlayManager.Instance.TurnStartMsg;
+        Run("click TacticCardBtnSlot#2.OnClickCardSlot", "click TacticCardBtnSlot#2.OnClickCardSlot");
+        Until(() => GamePlayManager.Instance.TurnStartMsg != first);
+
+        SCPlayResult result = GamePlayManager.Instance.PlayResultMsg;
+        Assert.Equal(first.MyDrawCards[1].Name, result.MyUseTacticCard.Name);
+        Assert.Contains("Scoreboard/_lbInning: " + result.Inning, Screen());
+        Assert.Equal(result.BallCount + result.StrikeCount + result.OutCount + result.HomeScore + result.AwayScore > 0 || result.IsOffensiveDefensiveChange
+            || result.PitchingResult >= PitchingResultType.HIT, true);
+    }
+
+    [Fact]
+    public void ATurnLeftToTimeOutPlaysACardForThePlayer()
+    {
+        SignIn();
+        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
+        Until(() => GamePlayManager.Instance != null && GamePlayManager.Instance.TurnStartMsg != null, 20f);
+        SCTurnStart first = GamePlayManager.Instance.TurnStartMsg;
+        Until(() => GamePlayManager.Instance.TurnStartMsg != first, 15f);
+        Assert.NotNull(GamePlayManager.Instance.PlayResultMsg.MyUseTacticCard);
+    }
+
+    [Fact]
+    public void AnEmoticonIsAnsweredByTheOpponents()
+    {
+        StartMatch();
+        Run("click CardDeckBoardLiveMine.OnClickEmoticon", "click EmoticonBtnSlot#2.OnClickSlot");
+        Until(() => Object.FindObjectOfType<CardDeckBoardLiveOther>().GetComponentsInChildren<EmoticonSlot>().Length == 1);
+    }
+
+    [Fact]
+    public void PlayingToTheEndShowsTheResultAndTheLobbyTheNewDuelPoints()
+    {
+        DuelServer.Duel.Innings = 1;
+        StartMatch();
+        Time.timeScale = 4f;
+        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
+        Until(() => Screen().Contains("PopupGameOver"), 120f);
+        Time.timeScale = 1f;
+
+        int points = DuelServer.World.Teams[DuelServer.World.Teams.Count - 1].duelPoint;
+        Assert.NotEqual(1000, points);
+        Assert.Contains("_lbTeamMine: Team4", Screen());
+        Run("click PopupGameOver.OnClickOk");
+        Until(() => Scene() == "Lobby" && Screen().Contains("_lbElo: " + points));
+    }
+
+    [Fact]
+    public void TheOpponentLeavingEndsTheGameForThePlayer()
+    {
+        StartMatch();
+        DuelServer.MatchServer.OpponentsLeave();
+        Until(() => Screen().Contains("popups: PopupGameOver"));
+        Assert.Equal(1020, DuelServer.World.Teams[DuelServer.World.Teams.Count - 1].duelPoint);
+    }
+}
