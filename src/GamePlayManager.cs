@@ -156,13 +156,13 @@ public class GamePlayManager : MonoBehaviour
 		_uiMainGame.OnSendTurnReady();
 	}
 
+	/// <summary>
+	/// The side's board picks the card it played, as the player did.
+	/// </summary>
 	public void OnSendPlayReplay(ReplayCSPlay msg, TeamType homeAway)
 	{
-		UIMainGameReplay uiReplay = _uiMainGame as UIMainGameReplay;
-		if (homeAway == TeamType.HOME)
-			uiReplay.OnDecideCardHome();
-		else
-			uiReplay.OnDecideCardAway();
+		CardDeckBoard board = homeAway == TeamType.HOME ? _uiMainGame.DeckBoardHome : _uiMainGame.DeckBoardAway;
+		board.OnSelectCard(msg.UseTacticCard);
 	}
 
 	public void OnSendChatReplay(ReplayCSChat msg)

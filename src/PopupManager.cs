@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Opens popups from their prefabs under its own transform and keeps them in a stack: a popup
 /// that accumulates goes on top of those open, any other replaces them all. Each popup's panels
 /// sit above the ones below it, and the dimmed layer lies under the topmost popup that asks for
-/// one.
+/// one. A scene's popups close when the next scene loads.
 /// </summary>
 public class PopupManager : MonoBehaviour
 {
@@ -94,5 +95,17 @@ public class PopupManager : MonoBehaviour
 			return;
 		}
 		DontDestroyOnLoad(gameObject);
+		SceneManager.sceneLoaded += OnSceneLoaded;
+	}
+
+	void OnDestroy()
+	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
+
+	private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		while (_listPopup.Count > 0)
+			RemovePopup();
 	}
 }

@@ -50,9 +50,11 @@ public class ReplayEvent
                 break;
             case NetMsgType.SC_ExitOpponent:
                 ReplaySCExitOpponent exitMsg = JsonConvert.DeserializeObject<ReplaySCExitOpponent>(ReplayMsg);//SCExitOpponent
-                // The exit event is replayed through the live handler with an empty
-                // NetworkMessage.
+                // The exit event is replayed through the live handler, with the recorded message.
+                NetworkWriter writer = new NetworkWriter();
+                new NetMsg(ReplayMsg).Serialize(writer);
                 NetworkMessage nm = new NetworkMessage();
+                nm.reader = new NetworkReader(writer.ToArray());
                 CNetworkRecvMsg.OnExitOpponent(nm);
                 break;
         }

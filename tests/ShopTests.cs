@@ -36,10 +36,10 @@ public class ShopTests : Harness
         SignIn();
         int cards = Cards();
         Run("click UILobby.OnClickShop", "wait 0.3", "click ShopSlot#1.OnShopSlotClick", "click PopupPackInfo.OnClickBuy");
-        Until(() => Screen().Contains("PackItem3/_lbCount: x1") && Screen().Contains("_lbAp: 200"));
+        Until(() => Cards() == cards + 4 && Screen().Contains("_lbAp: 200"));
 
-        Assert.Equal(cards + 4, Cards());
         Assert.Contains("popups: PopupPack", Screen());
+        Assert.Contains("PopupPack(Clone)/PackItem0/_lbCount: x", Screen());
     }
 
     [Fact]

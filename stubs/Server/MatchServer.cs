@@ -128,7 +128,7 @@ public class Duel
     private Stream stream;
     private int inning = 1, top = 0, balls, strikes, outs, homeScore, awayScore, turn, battingOrder;
     private bool ended;
-    private List<JsonObject> hand = new List<JsonObject>();
+    private readonly List<JsonObject>[] hands = { new List<JsonObject>(), new List<JsonObject>() };
 
     public Duel(Team player, Team bot)
     {
@@ -191,7 +191,7 @@ public class Duel
                 foreach (Team side in new[] { player, bot })
                 {
                     List<JsonObject> cards = Enumerable.Range(0, HandSize).Select(i => Card(side, side.deck[(turn + i) % side.deck.Count])).ToList();
-                    if (side == player) hand = cards;
+                    hands[Side(side)] = cards;
                     Send(MatchServer.SC_TurnStart, new JsonObject { ["MyDrawCards"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()),
                         ["RemainCost"] = cost[Side(side)] }, side);
                 }
@@ -213,10 +213,11 @@ public class Duel
     private void Play(JsonObject playerCard)
     {
         string playerCode = (string)playerCard?["Name"];
-        if (playerCode == null || !hand.Any(c => (string)c["Name"] == playerCode)) playerCode = (string)hand[0]["Name"];
+        if (playerCode == null || !hands[0].Any(c => (string)c["Name"] == playerCode)) playerCode = (string)hands[0][0]["Name"];
         JsonObject mine = Card(player, playerCode);
-        List<JsonObject> affordable = bot.deck.Select(c => Card(bot, c)).Where(c => (int)c["Cost"] <= cost[1]).ToList();
-        JsonObject theirs = affordable.Count > 0 ? affordable[random.Next(affordable.Count)] : Card(bot, bot.deck[0]);
+        // The bot plays a card of its hand that it can pay for, or its first.
+        List<JsonObject> affordable = hands[1].Where(c => (int)c["Cost"] <= cost[1]).ToList();
+        JsonObject theirs = (affordable.Count > 0 ? affordable[random.Next(affordable.Count)] : hands[1][0]).DeepClone().AsObject();
         Record(MatchServer.CS_Play, new JsonObject { ["UseTacticCard"] = theirs.DeepClone() }, bot, false);
         foreach (var (card, side) in new[] { (mine, 0), (theirs, 1) })
             cost[side] = Math.Max(0, cost[side] - (int)card["Cost"]);
@@ -373,6 +374,7 @@ public class Duel
         if (ended) return;
         ended = true;
         Send(MatchServer.SC_ExitOpponent, new JsonObject { ["RewardData"] = Settle(player, true).ToJsonString() }, player);
+        Finish();
     }
 
     /// <summary>A player who leaves a game in play loses it.</summary>

@@ -12,8 +12,13 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
     }
 
+    public enum LoadSceneMode { Single, Additive }
+
     public static class SceneManager
     {
+        /// <summary>Raised once a scene has been loaded and its objects have come alive.</summary>
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
         private static readonly Dictionary<int, (string name, Action build)> table = new Dictionary<int, (string, Action)>();
         private static Scene active = new Scene { name = "", buildIndex = -1 };
         private static SceneLoad pending;
@@ -78,6 +83,7 @@ namespace UnityEngine.SceneManagement
                 table[index].build();
             foreach (GameObject root in Player.Roots.Where(r => !before.Contains(r)))
                 Player.Activate(root);
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
     }
 }
