@@ -38,8 +38,8 @@ public class ShopTests : Harness
         Run("click UILobby.OnClickShop", "wait 0.3", "click ShopSlot#1.OnShopSlotClick", "click PopupPackInfo.OnClickBuy");
         Until(() => Cards() == cards + 4 && Screen().Contains("_lbAp: 200"));
 
+        Until(() => Screen().Contains("PopupPack(Clone)/PackItem0/_lbCount: x"));
         Assert.Contains("popups: PopupPack", Screen());
-        Assert.Contains("PopupPack(Clone)/PackItem0/_lbCount: x", Screen());
     }
 
     [Fact]
