@@ -143,4 +143,18 @@ public class LobbyTests : Harness
         Run("click PopupCommonConfirm.OnClickedOK");
         Assert.True(Application.HasQuit);
     }
+
+    [Fact]
+    public void DuelPointsPickTheGradeAndFriendsAreKnownByTeam()
+    {
+        SignIn();
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new[] { 1099, 1100, 1599, 1600, 2000 }.Select(AceUtil.Instance.GetEloSpriteIndex));
+
+        var friends = new FriendList();
+        friends.friends.Add(new Friend { teamId = 2 });
+        friends.friends.Add(new Friend { teamId = 3 });
+        friends.RemoveFriend(9);
+        friends.RemoveFriend(2);
+        Assert.Equal((false, true, 1), (friends.IsFriend(2), friends.IsFriend(3), friends.friends.Count));
+    }
 }

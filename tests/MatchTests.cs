@@ -116,4 +116,20 @@ public class MatchTests : Harness
         Until(() => Screen().Contains("popups: PopupGameOver"));
         Assert.Equal(1020, DuelServer.World.Teams[DuelServer.World.Teams.Count - 1].duelPoint);
     }
+
+    [Fact]
+    public void TheHomeTeamBatsInTheBottomAndTheAwayTeamInTheTop()
+    {
+        GamePlayManager manager = null;
+        GlobalData global = null;
+        Scene(() => { global = Scenes.Add<GlobalData>("GlobalData"); manager = Scenes.Add<GamePlayManager>("GamePlayManager"); });
+        global.MatchSuccess = new SCMatchSucess { HomeAway = TeamType.AWAY };
+
+        Assert.True(manager.IsOffense());
+        manager.PlayResultMsg.InningMode = InningMode.BOTTOM;
+        Assert.False(manager.IsOffense());
+        global.MatchSuccess.HomeAway = TeamType.HOME;
+        Assert.True(manager.IsOffense());
+        Assert.Equal(4, manager.ListRunnerInfo.Count);
+    }
 }

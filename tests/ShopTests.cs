@@ -103,4 +103,17 @@ public class ShopTests : Harness
 
         Assert.Equal(0, Own("VICTORY_TICKET"));
     }
+
+    [Fact]
+    public void AnExchangeCountsItsGoodsAndAScheduleIsDueAtItsTime()
+    {
+        SignIn();
+        MetaExchange pack = MetaInfoManager.Instance.GetMetaInfoExchange().GetExchange("PACK_CASH");
+
+        Assert.Equal((50, 4, 0), (pack.GetAssetCntInTakeList("AP"), pack.GetCardCntInTakeList(), pack.GetAssetCntInTakeList("CASH")));
+        var schedule = new DeliverySchedule { time = GameContext.Instance.ServerTime };
+        Assert.True(schedule.IsExpired());
+        schedule.time++;
+        Assert.False(schedule.IsExpired());
+    }
 }
