@@ -13,6 +13,7 @@ public abstract class Harness : IDisposable
 {
     protected Harness()
     {
+        if (CNetworkManager.Instance != null) CNetworkManager.Instance.Disconnect();
         foreach (GameObject root in Player.Roots) UnityEngine.Object.DestroyImmediate(root);
         Player.Exceptions.Clear();
         DoOnMainThread.ExecuteOnMainThread.Clear();

@@ -101,8 +101,9 @@ public class MatchTests : Harness
         Until(() => Screen().Contains("PopupGameOver"), 120f);
         Time.timeScale = 1f;
 
-        int points = DuelServer.World.Teams[DuelServer.World.Teams.Count - 1].duelPoint;
-        Assert.NotEqual(1000, points);
+        DuelServer.Team team = DuelServer.World.Teams[DuelServer.World.Teams.Count - 1];
+        int points = team.duelPoint;
+        Assert.Equal(1, team.winCnt + team.loseCnt + team.drawCnt);
         Assert.Contains("_lbTeamMine: Team4", Screen());
         Run("click PopupGameOver.OnClickOk");
         Until(() => Scene() == "Lobby" && Screen().Contains("_lbElo: " + points));

@@ -49,7 +49,7 @@ public class UIGrid : MonoBehaviour
 public class UITable : MonoBehaviour
 {
     public int columns;
-    public Vector2 padding = Vector2.zero;
+    public Vector2 padding;
     public bool hideInactive = true;
     public bool repositionNow;
 
@@ -154,7 +154,6 @@ public abstract class UITweener : MonoBehaviour
     private float direction = 1f;
     private float startAt = -1f;
 
-    public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); } }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -169,7 +168,6 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
 
     public void Play(bool forward)
     {
