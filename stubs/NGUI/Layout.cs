@@ -4,18 +4,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+/// <summary>A grid or table: lays out its children on Reposition, and on the next frame when repositionNow is set.</summary>
+public abstract class UIWidgetContainer : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public int maxPerLine;
     public bool hideInactive = true;
     public bool repositionNow;
 
-    /// <summary>The children that the grid lays out, in order.</summary>
+    /// <summary>The children that are laid out, in order.</summary>
     public List<Transform> GetChildList()
     {
         var list = new List<Transform>();
@@ -24,7 +19,24 @@ public class UIGrid : MonoBehaviour
         return list;
     }
 
-    public void Reposition()
+    public abstract void Reposition();
+
+    private void Update()
+    {
+        if (repositionNow) Reposition();
+    }
+}
+
+public class UIGrid : UIWidgetContainer
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public int maxPerLine;
+
+    public override void Reposition()
     {
         repositionNow = false;
         List<Transform> children = GetChildList();
@@ -39,30 +51,15 @@ public class UIGrid : MonoBehaviour
             children[i].localPosition = p;
         }
     }
-
-    private void Update()
-    {
-        if (repositionNow) Reposition();
-    }
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
     public int columns;
     public Vector2 padding;
-    public bool hideInactive = true;
-    public bool repositionNow;
-
-    public List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        foreach (Transform t in transform)
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        return list;
-    }
 
     /// <summary>Places the children in rows of columns (one column when 0), each row below the tallest of the previous one.</summary>
-    public void Reposition()
+    public override void Reposition()
     {
         repositionNow = false;
         List<Transform> children = GetChildList();
@@ -80,11 +77,6 @@ public class UITable : MonoBehaviour
             }
             y -= rowHeight;
         }
-    }
-
-    private void Update()
-    {
-        if (repositionNow) Reposition();
     }
 }
 
