@@ -440,13 +440,14 @@ public class FirebaseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Requires User to be set; forces a fresh ID token, and a failed fetch still sends the literal
-    /// "no" as the token to the server.
+    /// Authenticates the signed-in user; forces a fresh ID token, and a failed fetch still sends the
+    /// literal "no" as the token to the server.
     /// </summary>
     public void Authenticate(LOGIN_METHOD loginMethod)
     {
         string result = "null";
         GameContext.Instance.LastLoginMethod = loginMethod;
+        _user = auth.CurrentUser;
 
         Task<string> task = User.TokenAsync(true);
 
