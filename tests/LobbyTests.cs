@@ -98,7 +98,7 @@ public class LobbyTests : Harness
     }
 
     [Fact]
-    public void OptionTogglesAreKeptAndSigningOutGoesBackToTheTitle()
+    public void OptionTogglesAreKeptThroughAReloadAndSigningOutGoesBackToTheTitle()
     {
         SignIn();
         Run("click UIHome.OnClickSetting", "click UIToggle#1.Set false", "click PopupOption.OnToggleMusicChanged",
@@ -106,7 +106,11 @@ public class LobbyTests : Harness
         Assert.Equal(new[] { false, false, false }, new[] { "music_on", "sound_on", "vibration_on" }.Select(PlayerPrefManager.Instance.GetBoolForKey));
         Assert.False(VibrationPlayer.Instance.IsEnabled());
 
-        Run("click PopupOption.SignOut");
+        Run("click PopupOption.OnClickReload");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName: Team4"));
+        Assert.False(PlayerPrefManager.Instance.GetBoolForKey("music_on"));
+
+        Run("click UIHome.OnClickSetting", "click PopupOption.SignOut");
         Until(() => SceneManager.GetActiveScene().name == "Title" && Screen().Contains("Play as guest"));
         Assert.Null(FirebaseManager.Instance.auth.CurrentUser);
     }
