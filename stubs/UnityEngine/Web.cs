@@ -123,11 +123,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "POST") { content = form };
         }
 
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            return new UnityWebRequest(uri, "POST") { content = new StringContent(postData, Encoding.UTF8, "application/x-www-form-urlencoded") };
-        }
-
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
         public string GetRequestHeader(string name) { return headers.TryGetValue(name, out string v) ? v : null; }
 
