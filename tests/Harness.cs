@@ -71,6 +71,23 @@ public abstract class Harness : IDisposable
         Until(() => GamePlayManager.Instance != null && GamePlayManager.Instance.TurnStartMsg != null, 20f);
     }
 
+    /// <summary>Plays a one-inning match, faster than real time, until the game-over popup shows.</summary>
+    protected void PlayToTheEnd()
+    {
+        DuelServer.Duel.Innings = 1;
+        StartMatch();
+        Time.timeScale = 4f;
+        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
+        Until(() => Screen().Contains("PopupGameOver"), 120f);
+    }
+
+    /// <summary>How many of the asset the signed-in team owns.</summary>
+    protected static int Own(string assetCode)
+    {
+        InventoryAsset asset = GameContext.Instance.Inventory.GetOwnAsset(assetCode);
+        return asset == null ? 0 : asset.GetTotalCnt();
+    }
+
     protected static string Run(params string[] commands)
     {
         return string.Concat(commands.Select(Program.Command));

@@ -7,12 +7,6 @@ using Xunit;
 
 public class LobbyTests : Harness
 {
-    private static int Own(string assetCode)
-    {
-        InventoryAsset asset = GameContext.Instance.Inventory.GetOwnAsset(assetCode);
-        return asset == null ? 0 : asset.GetTotalCnt();
-    }
-
     private void OpenSocial()
     {
         SignIn();

@@ -94,11 +94,7 @@ public class MatchTests : Harness
     [Fact]
     public void PlayingToTheEndShowsTheResultAndTheLobbyTheNewDuelPoints()
     {
-        DuelServer.Duel.Innings = 1;
-        StartMatch();
-        Time.timeScale = 4f;
-        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
-        Until(() => Screen().Contains("PopupGameOver"), 120f);
+        PlayToTheEnd();
         Time.timeScale = 1f;
 
         DuelServer.Team team = DuelServer.World.Teams[DuelServer.World.Teams.Count - 1];

@@ -7,14 +7,10 @@ public class ReplayTests : Harness
 {
     private static string Scene() { return SceneManager.GetActiveScene().name; }
 
-    /// <summary>Plays a one-inning match to its end, faster than real time, and goes back to the lobby.</summary>
+    /// <summary>Plays a one-inning match to its end and goes back to the lobby, still faster than real time.</summary>
     private void FinishAMatch()
     {
-        DuelServer.Duel.Innings = 1;
-        StartMatch();
-        Time.timeScale = 4f;
-        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
-        Until(() => Screen().Contains("PopupGameOver"), 120f);
+        PlayToTheEnd();
         Run("click PopupGameOver.OnClickOk");
         Until(() => Scene() == "Lobby" && Screen().Contains("_lbTeamName"));
     }

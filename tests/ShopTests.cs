@@ -5,12 +5,6 @@ using Xunit;
 
 public class ShopTests : Harness
 {
-    private static int Own(string assetCode)
-    {
-        InventoryAsset asset = GameContext.Instance.Inventory.GetOwnAsset(assetCode);
-        return asset == null ? 0 : asset.GetTotalCnt();
-    }
-
     private static int Cards()
     {
         int total = 0;
