@@ -222,9 +222,9 @@ public class Duel
         foreach (var (card, side) in new[] { (mine, 0), (theirs, 1) })
             cost[side] = Math.Max(0, cost[side] - (int)card["Cost"]);
 
-        int Power(JsonObject card, Team team) { return World.Stat((string)card["Name"], "PW", (int)card["Lv"]) + random.Next(6); }
+        int Power(JsonObject card) { return World.Stat((string)card["Name"], "PW", (int)card["Lv"]) + random.Next(6); }
         bool playerBats = Batting == player;
-        int lead = playerBats ? Power(mine, player) - Power(theirs, bot) : Power(theirs, bot) - Power(mine, player);
+        int lead = playerBats ? Power(mine) - Power(theirs) : Power(theirs) - Power(mine);
         (playerBats == lead > 0 ? mine : theirs)["IsActivateEffect"] = true;
         foreach (JsonObject card in new[] { mine, theirs })
             card["IsDestroy"] = (int)card["UseType"] == 19;
