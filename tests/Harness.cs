@@ -39,7 +39,7 @@ public abstract class Harness : IDisposable
     /// <summary>Loads a scene built by build, as the engine loads one of the table.</summary>
     protected static void Scene(Action build)
     {
-        SceneManager.Register(99, "Test", build);
+        SceneManager.Register(99, "Fixture", build);
         SceneManager.Load(99);
     }
 

@@ -67,8 +67,8 @@ public class MatchTests : Harness
         SCPlayResult result = GamePlayManager.Instance.PlayResultMsg;
         Assert.Equal(first.MyDrawCards[1].Name, result.MyUseTacticCard.Name);
         Assert.Contains("Scoreboard/_lbInning: " + result.Inning, Screen());
-        Assert.Equal(result.BallCount + result.StrikeCount + result.OutCount + result.HomeScore + result.AwayScore > 0 || result.IsOffensiveDefensiveChange
-            || result.PitchingResult >= PitchingResultType.HIT, true);
+        Assert.True(result.BallCount + result.StrikeCount + result.OutCount + result.HomeScore + result.AwayScore > 0 || result.IsOffensiveDefensiveChange
+            || result.PitchingResult >= PitchingResultType.HIT);
     }
 
     [Fact]
