@@ -1,4 +1,5 @@
 // Live matches: matchmaking, the match server's login, the turns and the end of the game.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -69,6 +70,20 @@ public class MatchTests : Harness
         Assert.Contains("Scoreboard/_lbInning: " + result.Inning, Screen());
         Assert.True(result.BallCount + result.StrikeCount + result.OutCount + result.HomeScore + result.AwayScore > 0 || result.IsOffensiveDefensiveChange
             || result.PitchingResult >= PitchingResultType.HIT);
+    }
+
+    [Fact]
+    public void TheDearestCardCanBePlayedEveryTurn()
+    {
+        StartMatch();
+        for (int turn = 0; turn < 2; turn++)
+        {
+            SCTurnStart start = GamePlayManager.Instance.TurnStartMsg;
+            int dearest = start.MyDrawCards.IndexOf(start.MyDrawCards.OrderBy(c => c.Cost).Last()) + 1;
+            Run("wait 1", "click TacticCardBtnSlot#" + dearest + ".OnClickCardSlot", "click TacticCardBtnSlot#" + dearest + ".OnClickCardSlot");
+            Until(() => GamePlayManager.Instance.TurnStartMsg != start);
+        }
+        Assert.True(GamePlayManager.Instance.TurnStartMsg.RemainCost >= 3);
     }
 
     [Fact]

@@ -116,7 +116,8 @@ public class Duel
 {
     /// <summary>Innings in a game.</summary>
     public static int Innings = 3;
-    private const int HandSize = 5, StartCost = 3, CostPerTurn = 2, MaxCost = 10;
+    // Each turn starts with at least the dearest card's cost (3), so every card dealt can be played.
+    private const int HandSize = 5, StartCost = 3, CostPerTurn = 3, MaxCost = 10;
     private const int NONE = 0, B1 = 1, HOME = 4;
 
     public readonly Team player, bot;
