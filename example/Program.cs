@@ -86,7 +86,7 @@ public static class Program
 
     /// <summary>
     /// Calls the public method on the n-th (from 1) active component of the type, as a tapped
-    /// button's event would; a disabled button takes no tap.
+    /// button's event would; a disabled button or card slot takes no tap.
     /// </summary>
     public static string Click(string target, string[] args)
     {
@@ -98,7 +98,9 @@ public static class Program
         MonoBehaviour component = ActiveComponents().Where(c => c.GetType().Name == typeName).Skip(n - 1).FirstOrDefault();
         if (component == null) return "no active " + typeName + (hash >= 0 ? " #" + n : "") + "\n";
         UIButton button = component.GetComponent<UIButton>();
-        if (button != null && !button.isEnabled) return typeName + " is disabled\n";
+        // A card slot that is not enabled lies under its disabled cover, which takes the tap.
+        PropertyInfo isEnable = component.GetType().GetProperty("IsEnable");
+        if (button != null && !button.isEnabled || isEnable != null && !(bool)isEnable.GetValue(component)) return typeName + " is disabled\n";
 
         MethodInfo m = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)

@@ -73,14 +73,15 @@ public class MatchTests : Harness
     }
 
     [Fact]
-    public void TheDearestCardCanBePlayedEveryTurn()
+    public void TheDearestCardCanBePlayedEveryTurnAndOnlyOnce()
     {
         StartMatch();
         for (int turn = 0; turn < 2; turn++)
         {
             SCTurnStart start = GamePlayManager.Instance.TurnStartMsg;
-            int dearest = start.MyDrawCards.IndexOf(start.MyDrawCards.OrderBy(c => c.Cost).Last()) + 1;
-            Run("wait 1", "click TacticCardBtnSlot#" + dearest + ".OnClickCardSlot", "click TacticCardBtnSlot#" + dearest + ".OnClickCardSlot");
+            string slot = "click TacticCardBtnSlot#" + (start.MyDrawCards.IndexOf(start.MyDrawCards.OrderBy(c => c.Cost).Last()) + 1) + ".OnClickCardSlot";
+            Run("wait 1", slot, slot);
+            Assert.Equal("TacticCardBtnSlot is disabled\n", Run(slot));
             Until(() => GamePlayManager.Instance.TurnStartMsg != start);
         }
         Assert.True(GamePlayManager.Instance.TurnStartMsg.RemainCost >= 3);
