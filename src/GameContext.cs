@@ -24,10 +24,17 @@ public class GameContext : MonoBehaviour
 	public FirebaseManager.LOGIN_METHOD LastLoginMethod { get; set; }
 	public string FId { get; set; }
 
+	private long _serverTime;
+	private float _serverTimeSetAt;
+
 	/// <summary>
-	/// Milliseconds, from the time of the latest reply.
+	/// Milliseconds: the latest reply's time plus the time that has passed since that reply.
 	/// </summary>
-	public long ServerTime { get; set; }
+	public long ServerTime
+	{
+		get { return _serverTime + (long)((Time.realtimeSinceStartup - _serverTimeSetAt) * 1000); }
+		set { _serverTime = value; _serverTimeSetAt = Time.realtimeSinceStartup; }
+	}
 
 	public TeamInfo TeamInfo { get; private set; }
 	public Inventory Inventory { get; private set; }

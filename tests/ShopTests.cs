@@ -91,8 +91,10 @@ public class ShopTests : Harness
     {
         SignIn();
         int cards = Cards();
-        Program.RunFrames(5f);
-        Run("click UILobby.OnClickBackHome", "wait 0.5", "click WinningRewardSlot.OnClickSlot", "wait 0.5", "click PopupPackInfo.OnClickOpen");
+        Program.RunFrames(5.5f);
+        Assert.Contains("WinningRewardSlot/_timerOpening/_lbTime: 00:00:00", Screen());
+        Assert.False(Object.FindObjectOfType<WinningRewardSlot>().GetComponentInChildren<AceTimer>().IsCounting());
+        Run("click WinningRewardSlot.OnClickSlot", "wait 0.5", "click PopupPackInfo.OnClickOpen");
         Until(() => Cards() == cards + 4);
 
         Assert.Equal(0, Own("VICTORY_TICKET"));

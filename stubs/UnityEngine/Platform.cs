@@ -15,6 +15,11 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
 
+        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>Real seconds since the start, whatever the time scale.</summary>
+        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+
         internal static void Advance(float dt)
         {
             deltaTime = dt * timeScale;
