@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's settings and progress kept on the device. Music, sound, vibration and notifications
-/// start on and a turn's decision time at 10 seconds; any other unset key reads as 0, false or "".
+/// start on and a turn's decision time at 10 seconds, then 5 and 3 after time-outs; any other unset
+/// key reads as 0, false or "".
 /// </summary>
 public class PlayerPrefManager : MonoBehaviour
 {
@@ -19,6 +20,12 @@ public class PlayerPrefManager : MonoBehaviour
 	/// Seconds to choose a card in a turn, until the player sets it (3 to 30).
 	/// </summary>
 	private const int DECISION_TIME = 10;
+
+	/// <summary>
+	/// Seconds to choose after one turn timed out, and after more.
+	/// </summary>
+	private const int DECISION_TIME_AFTER_TIME_OUT = 5;
+	private const int DECISION_TIME_AFTER_TIME_OUTS = 3;
 
 	public int GetIntForKey(string key)
 	{
@@ -78,5 +85,9 @@ public class PlayerPrefManager : MonoBehaviour
 		}
 		if (!PlayerPrefs.HasKey("decision_time_01"))
 			SetIntForKey("decision_time_01", DECISION_TIME);
+		if (!PlayerPrefs.HasKey("decision_time_02"))
+			SetIntForKey("decision_time_02", DECISION_TIME_AFTER_TIME_OUT);
+		if (!PlayerPrefs.HasKey("decision_time_03"))
+			SetIntForKey("decision_time_03", DECISION_TIME_AFTER_TIME_OUTS);
 	}
 }

@@ -88,15 +88,22 @@ public class MatchTests : Harness
     }
 
     [Fact]
-    public void ATurnLeftToTimeOutPlaysACardForThePlayer()
+    public void ATurnLeftToTimeOutPlaysACardAndTheNextHasTheSecondTimeUntilACardIsPlayedByHand()
     {
-        SignIn();
-        PlayerPrefManager.Instance.SetIntForKey("decision_time_01", 3);
-        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
-        Until(() => GamePlayManager.Instance != null && GamePlayManager.Instance.TurnStartMsg != null, 20f);
+        StartMatch();
+        AceTimer timer = Object.FindObjectOfType<CardDeckBoardLiveMine>().GetComponentInChildren<AceTimer>();
+        Time.timeScale = 4f;
         SCTurnStart first = GamePlayManager.Instance.TurnStartMsg;
         Until(() => GamePlayManager.Instance.TurnStartMsg != first, 15f);
+        Time.timeScale = 1f;
         Assert.NotNull(GamePlayManager.Instance.PlayResultMsg.MyUseTacticCard);
+        Assert.InRange(timer.GetRemainTime(), 4f, 5f);
+
+        SCTurnStart second = GamePlayManager.Instance.TurnStartMsg;
+        Run("wait 1", "click TacticCardBtnSlot#1.OnClickCardSlot", "click TacticCardBtnSlot#1.OnClickCardSlot");
+        Until(() => GamePlayManager.Instance.TurnStartMsg != second);
+        Assert.Equal(second.MyDrawCards[0].Name, GamePlayManager.Instance.PlayResultMsg.MyUseTacticCard.Name);
+        Assert.InRange(timer.GetRemainTime(), 9f, 10f);
     }
 
     [Fact]

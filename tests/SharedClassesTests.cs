@@ -84,7 +84,7 @@ public class SharedClassesTests : Harness
         prefs.SetBoolForKey("music_on", false);
 
         Assert.Equal(new[] { false, true, true, true, false }, new[] { "music_on", "sound_on", "vibration_on", "noti_on", "agree_terms" }.Select(prefs.GetBoolForKey));
-        Assert.Equal((10, 0, ""), (prefs.GetIntForKey("decision_time_01"), prefs.GetIntForKey("decision_time_02"), prefs.GetStringForKey("lang")));
+        Assert.Equal((10, 5, 3, ""), (prefs.GetIntForKey("decision_time_01"), prefs.GetIntForKey("decision_time_02"), prefs.GetIntForKey("decision_time_03"), prefs.GetStringForKey("lang")));
         prefs.SetIntForKey("last_login_method", 3);
         prefs.Clear("last_login_method");
         Assert.Equal(0, prefs.GetIntForKey("last_login_method"));
