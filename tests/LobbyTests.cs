@@ -18,10 +18,10 @@ public class LobbyTests : Harness
     public void TheSocialPageListsTheRequestAndAcceptingMakesAFriend()
     {
         OpenSocial();
-        Assert.Contains("_gridRequest/_goFriendRequestedSlot(Clone)/_labelName: Seaside Gulls", Screen());
+        Assert.Contains("_gridRequest/FriendRequestedSlot(Clone)/_labelName: Seaside Gulls", Screen());
 
         Run("click FriendRequestedSlot.OnClickAccept");
-        Until(() => Screen().Contains("_gridFriend/_goFriendListSlot(Clone)/_labelName: Seaside Gulls"));
+        Until(() => Screen().Contains("_gridFriend/FriendListSlot(Clone)/_labelName: Seaside Gulls"));
         Assert.DoesNotContain("_gridRequest/", Screen());
     }
 
@@ -52,13 +52,13 @@ public class LobbyTests : Harness
     {
         OpenSocial();
         Run("click FriendRequestedSlot.OnClickAccept");
-        Until(() => Screen().Contains("_goFriendListSlot(Clone)/_labelName"));
+        Until(() => Screen().Contains("FriendListSlot(Clone)/_labelName"));
 
         Run("click FriendListSlot.OnClickSlot");
         Until(() => Screen().Contains("PopupProfile(Clone)/_lbUserName: Seaside Gulls"));
         Assert.Contains("PopupProfile(Clone)/_gridDeckSlot/_goCardSlot(Clone)/_lpCardName: Card 08", Screen());
         Run("click PopupProfile.OnClickRemoveFriend");
-        Until(() => !Screen().Contains("_goFriendListSlot(Clone)/_labelName"));
+        Until(() => !Screen().Contains("FriendListSlot(Clone)/_labelName"));
         Assert.Empty(GameContext.Instance.FriendList.friends);
     }
 
@@ -119,6 +119,24 @@ public class LobbyTests : Harness
         Run("click UIHome.ShowNameChangePopup", "click UIInput.set_value Night Owls", "click PopupChangeName.OnClickConfirm");
         Until(() => Screen().Contains("A name change ticket is needed"));
         Assert.Contains("_lbTeamName: Harbor Owls", Screen());
+    }
+
+    [Fact]
+    public void LabelsTakeTheirTextFromTheStringsTable()
+    {
+        SignIn();
+        Assert.Contains("PopupTutorial(Clone)/Text: Welcome", Screen());
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickSetting");
+        Assert.Contains("PopupOption(Clone)/Id: Player ID: " + GameContext.Instance.FId, Screen());
+        Assert.Contains("PopupOption(Clone)/Google: Link Google", Screen());
+
+        Run("key Escape", "click UILobby.OnClickSocial");
+        Until(() => Screen().Contains("FriendRequestedSlot(Clone)/PlayerId: ID: GULLS01"));
+        Run("click UILobby.OnClickCard", "click DeckCardSlot#11.OnClickedShowCardInfo", "wait 0.3");
+        Assert.Contains("PopupTacticCardInfo(Clone)/CardType: Normal", Screen());
+        Assert.Contains("PopupTacticCardInfo(Clone)/CardLv: Lv.1", Screen());
+        Run("key Escape", "click UICard.OnClickedDeckSort");
+        Assert.Contains("UICard/DeckSortOption: Cost: high first", Screen());
     }
 
     [Fact]

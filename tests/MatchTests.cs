@@ -15,6 +15,9 @@ public class MatchTests : Harness
         DuelServer.Matchmaking.BotAfterSeconds = double.PositiveInfinity;
         Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay", "key Escape");
         Assert.Contains("popups: PopupMatch", Screen());
+        Assert.Contains("PopupMatch(Clone)/MapName: ", Screen());
+        Run("click PopupMatch.OnClickTip");
+        Assert.Contains("PopupMatch(Clone)/Tip: Tip: batters'", Screen());
 
         Until(() => Object.FindObjectOfType<PopupMatch>().GetComponentInChildren<UIButton>().isEnabled);
         Run("key Escape");
@@ -28,6 +31,7 @@ public class MatchTests : Harness
         SignIn();
         Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickPlay");
         Until(() => Scene() == "Loading", 20f);
+        Assert.Contains("UILoading/Tip: Tip: ", Screen());
         Until(() => Scene() == "Game" && Screen().Contains("DeckBoardAway/_lbTeamName"), 20f);
 
         string game = Screen();
