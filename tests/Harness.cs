@@ -23,6 +23,8 @@ public abstract class Harness : IDisposable
         DuelServer.Duel.Innings = 3;
         Time.timeScale = 1f;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "duel-tests", Guid.NewGuid().ToString("N"));
+        // The sign-in stand-in lives on, as the device's client would; a fresh data folder is a device signed out.
+        Firebase.Auth.FirebaseAuth.DefaultInstance.SignOut();
     }
 
     public void Dispose()

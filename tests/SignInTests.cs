@@ -63,6 +63,29 @@ public class SignInTests : Harness
     }
 
     [Fact]
+    public void LinkingAGuestToAnAccountWithATeamAsksWhetherToPlayWithThatTeam()
+    {
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGoogleLogin");
+        Until(() => Screen().Contains("UILobby/UIHome/_lbTeamName: Team4"));
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickSetting", "click PopupOption.SignOut");
+        Until(() => SceneManager.GetActiveScene().name == "Title" && Screen().Contains("Play as guest"));
+        Run("click UITitle.OnClickGuestLogin");
+        Until(() => Screen().Contains("UILobby/UIHome/_lbTeamName: Team5"));
+
+        Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickSetting", "click PopupOption.OnClickGoogle");
+        Until(() => Screen().Contains("popups: PopupOption, PopupCommonConfirm"));
+        Run("click PopupCommonConfirm.OnClickedCancel", "wait 0.5");
+        Assert.True(FirebaseManager.Instance.auth.CurrentUser.IsAnonymous);
+        Assert.Contains("UILobby/UIHome/_lbTeamName: Team5", Screen());
+
+        Run("click PopupOption.OnClickGoogle");
+        Until(() => Screen().Contains("popups: PopupOption, PopupCommonConfirm"));
+        Run("click PopupCommonConfirm.OnClickedOK");
+        Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("UILobby/UIHome/_lbTeamName: Team4"));
+    }
+
+    [Fact]
     public void ResumingRefreshesTheSignIn()
     {
         SignIn();

@@ -1,6 +1,7 @@
 // Stand-in of the Firebase Authentication client (Firebase.Auth). A sign-in completes at once with
 // a local account, anonymous or from a Google or Facebook credential; nothing goes over the network.
-// The signed-in account is kept in a file, as the real client restores its last session.
+// The signed-in account is kept in a file, as the real client restores its last session, and so is
+// the user that each provider account has (signed in with it, or linked to it).
 using System;
 using System.IO;
 using System.Linq;
@@ -43,12 +44,16 @@ namespace Firebase.Auth
         }
 
         /// <summary>Turns this (guest) account into one signed in with the provider; its user id stays,
-        /// and a later sign-in with that provider account gets it.</summary>
+        /// and a later sign-in with that provider account gets it. It fails when the provider account
+        /// already has another user.</summary>
         public Task<FirebaseUser> LinkWithCredentialAsync(Credential credential)
         {
+            string owner = FirebaseAuth.UserOf(credential);
+            if (owner != null && owner != UserId)
+                return Task.FromException<FirebaseUser>(new InvalidOperationException("This credential is already associated with a different user account."));
             IsAnonymous = false;
             DisplayName = credential.account;
-            File.AppendAllLines(FirebaseAuth.LinksPath, new[] { credential.provider + ":" + credential.account + "=" + UserId });
+            FirebaseAuth.Keep(credential, UserId);
             FirebaseAuth.DefaultInstance.Save();
             return Task.FromResult(this);
         }
@@ -83,10 +88,25 @@ namespace Firebase.Auth
         {
             if (credential == null || string.IsNullOrEmpty(credential.account))
                 return Task.FromException<FirebaseUser>(new ArgumentException("invalid credential"));
-            string key = credential.provider + ":" + credential.account;
-            string uid = File.Exists(LinksPath) ? File.ReadAllLines(LinksPath).Where(l => l.StartsWith(key + "=")).Select(l => l.Substring(key.Length + 1)).LastOrDefault() : null;
-            uid = uid ?? Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(key))).Substring(0, 28).ToLowerInvariant();
+            string uid = UserOf(credential);
+            if (uid == null)
+            {
+                uid = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(credential.provider + ":" + credential.account))).Substring(0, 28).ToLowerInvariant();
+                Keep(credential, uid);
+            }
             return SignIn(new FirebaseUser { UserId = uid, DisplayName = credential.account, Email = "", IsAnonymous = false });
+        }
+
+        /// <summary>The user that the provider account has, or null.</summary>
+        internal static string UserOf(Credential credential)
+        {
+            string key = credential.provider + ":" + credential.account + "=";
+            return File.Exists(LinksPath) ? File.ReadAllLines(LinksPath).Where(l => l.StartsWith(key)).Select(l => l.Substring(key.Length)).LastOrDefault() : null;
+        }
+
+        internal static void Keep(Credential credential, string uid)
+        {
+            File.AppendAllLines(LinksPath, new[] { credential.provider + ":" + credential.account + "=" + uid });
         }
 
         private Task<FirebaseUser> SignIn(FirebaseUser user)
