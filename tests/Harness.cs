@@ -20,6 +20,9 @@ public abstract class Harness : IDisposable
         DuelServer.Matchmaking.BotAfterSeconds = 2;
         DuelServer.Matchmaking.TimeoutSeconds = 60;
         DuelServer.MatchServer.RefuseLogins = false;
+        DuelServer.Backend.Maintenance = null;
+        DuelServer.Backend.MinVersion = null;
+        Application.HasQuit = false;
         DuelServer.Duel.Innings = 3;
         Time.timeScale = 1f;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "duel-tests", Guid.NewGuid().ToString("N"));

@@ -1,4 +1,6 @@
 // The start, the title and sign-in, run through the start's scene table and typed commands.
+using System.Linq;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -83,6 +85,32 @@ public class SignInTests : Harness
         Until(() => Screen().Contains("popups: PopupOption, PopupCommonConfirm"));
         Run("click PopupCommonConfirm.OnClickedOK");
         Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("UILobby/UIHome/_lbTeamName: Team4"));
+    }
+
+    [Fact]
+    public void AServerInMaintenanceShowsItsNoticeAndOkQuits()
+    {
+        DuelServer.Backend.Maintenance = "2026-12-16 06:00 UTC";
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        Until(() => Screen().Contains("PopupServerMaintenance(Clone)/_lbDate: 2026-12-16 06:00 UTC"));
+        Assert.Contains("PopupServerMaintenance(Clone)/_lbDescr: The game is under maintenance.", Screen());
+
+        Run("click PopupServerMaintenance.OnClickOK");
+        Assert.True(Application.HasQuit);
+    }
+
+    [Fact]
+    public void AnOldClientIsAskedToUpdateAndOkOpensTheStoreAndQuits()
+    {
+        DuelServer.Backend.MinVersion = new System.Version(1, 1, 0);
+        Boot();
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        Until(() => Screen().Contains("PopupUpdateInfo(Clone)/_lbDescr: A new version of the game is out."));
+
+        Run("click PopupUpdateInfo.OnClickOK");
+        Assert.Equal("https://store.example/duel-baseball", Application.OpenedUrls.Last());
+        Assert.True(Application.HasQuit);
     }
 
     [Fact]

@@ -25,6 +25,12 @@ public class Request
 
 public static class Backend
 {
+    /// <summary>When set, the date that a maintenance lasts until: every request is answered SERVER_MAINTENANCE.</summary>
+    public static string Maintenance;
+
+    /// <summary>When set, the lowest client version taken: a request of a lower version is answered INVALID_CLIENT_VERSION.</summary>
+    public static Version MinVersion;
+
     private static readonly List<(string method, Regex path, Func<Request, Match, JsonNode> handler, bool signedIn)> routes = new List<(string, Regex, Func<Request, Match, JsonNode>, bool)>();
 
     private static void Route(string method, string pattern, Func<Request, Match, JsonNode> handler, bool signedIn = true)
@@ -80,6 +86,13 @@ public static class Backend
         {
             try
             {
+                if (Maintenance != null)
+                    throw new Fail("SERVER_MAINTENANCE", new JsonObject { ["date"] = Maintenance, ["descr"] = "The game is under maintenance. Please come back later." });
+                string version = request["version"] ?? context.Request.Query["version"].FirstOrDefault();
+                // The server takes no lower version, so the update is mandatory.
+                if (MinVersion != null && version != null && Version.Parse(version) < MinVersion)
+                    throw new Fail("INVALID_CLIENT_VERSION", new JsonObject { ["descr"] = "A new version of the game is out. Please update to play.",
+                        ["updateUrl"] = "https://store.example/duel-baseball", ["mandatory"] = true });
                 var route = routes.FirstOrDefault(x => x.method == context.Request.Method && x.path.IsMatch(request.path));
                 if (route.handler == null) throw new Fail("NOT_FOUND");
                 request.team = World.ByToken(token);

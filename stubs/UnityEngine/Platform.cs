@@ -69,11 +69,12 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage = SystemLanguage.English;
 
-        /// <summary>The URLs the game asked the system to open, latest last.</summary>
+        /// <summary>The URLs the game asked the system to open, latest last; each is printed, as a browser would show it.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
-        public static void OpenURL(string url) { OpenedUrls.Add(url); }
+        public static void OpenURL(string url) { OpenedUrls.Add(url); Console.WriteLine("open " + url); }
 
-        public static bool HasQuit { get; private set; }
+        /// <summary>The game quit; a test that starts the game anew sets it back.</summary>
+        public static bool HasQuit { get; set; }
         public static void Quit()
         {
             if (HasQuit) return;
