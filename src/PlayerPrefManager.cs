@@ -17,15 +17,10 @@ public class PlayerPrefManager : MonoBehaviour
 	private static readonly string[] _keysOnByDefault = { "music_on", "sound_on", "vibration_on", "noti_on" };
 
 	/// <summary>
-	/// Seconds to choose a card in a turn, until the player sets it (3 to 30).
+	/// Seconds to choose a card in a turn, until the player sets it (3 to 30); then after one turn
+	/// timed out, and after more.
 	/// </summary>
-	private const int DECISION_TIME = 10;
-
-	/// <summary>
-	/// Seconds to choose after one turn timed out, and after more.
-	/// </summary>
-	private const int DECISION_TIME_AFTER_TIME_OUT = 5;
-	private const int DECISION_TIME_AFTER_TIME_OUTS = 3;
+	private static readonly (string key, int seconds)[] _decisionTimes = { ("decision_time_01", 10), ("decision_time_02", 5), ("decision_time_03", 3) };
 
 	public int GetIntForKey(string key)
 	{
@@ -83,11 +78,10 @@ public class PlayerPrefManager : MonoBehaviour
 			if (!PlayerPrefs.HasKey(key))
 				SetBoolForKey(key, true);
 		}
-		if (!PlayerPrefs.HasKey("decision_time_01"))
-			SetIntForKey("decision_time_01", DECISION_TIME);
-		if (!PlayerPrefs.HasKey("decision_time_02"))
-			SetIntForKey("decision_time_02", DECISION_TIME_AFTER_TIME_OUT);
-		if (!PlayerPrefs.HasKey("decision_time_03"))
-			SetIntForKey("decision_time_03", DECISION_TIME_AFTER_TIME_OUTS);
+		foreach (var decisionTime in _decisionTimes)
+		{
+			if (!PlayerPrefs.HasKey(decisionTime.key))
+				SetIntForKey(decisionTime.key, decisionTime.seconds);
+		}
 	}
 }

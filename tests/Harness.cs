@@ -60,11 +60,17 @@ public abstract class Harness : IDisposable
         Program.RunFrames(Program.FrameTime);
     }
 
+    /// <summary>On the title, agrees to both terms and taps a login button (Guest, Google or Facebook).</summary>
+    protected static void AgreeAndLogin(string button)
+    {
+        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClick" + button + "Login");
+    }
+
     /// <summary>Agrees to the terms and signs in as a guest, up to the lobby's home.</summary>
     protected void SignIn()
     {
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        AgreeAndLogin("Guest");
         Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
     }
 

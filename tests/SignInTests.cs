@@ -35,7 +35,7 @@ public class SignInTests : Harness
     public void AGoogleAccountGetsATeamOfItsOwn()
     {
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGoogleLogin");
+        AgreeAndLogin("Google");
         Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
 
         Assert.Equal(GameContext.AUTH_TYPE.AUTH_TYPE_USER, GameContext.Instance.AuthType);
@@ -46,7 +46,7 @@ public class SignInTests : Harness
     public void AFacebookAccountSignsIn()
     {
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickFacebookLogin");
+        AgreeAndLogin("Facebook");
         Until(() => SceneManager.GetActiveScene().name == "Lobby" && Screen().Contains("_lbTeamName"));
 
         Assert.Equal(FirebaseManager.LOGIN_METHOD.FACEBOOK_LOGIN, GameContext.Instance.LastLoginMethod);
@@ -68,7 +68,7 @@ public class SignInTests : Harness
     public void LinkingAGuestToAnAccountWithATeamAsksWhetherToPlayWithThatTeam()
     {
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGoogleLogin");
+        AgreeAndLogin("Google");
         Until(() => Screen().Contains("UILobby/UIHome/_lbTeamName: Team4"));
         Run("click PopupTutorial.OnClickBG", "click UIHome.OnClickSetting", "click PopupOption.SignOut");
         Until(() => SceneManager.GetActiveScene().name == "Title" && Screen().Contains("Play as guest"));
@@ -92,7 +92,7 @@ public class SignInTests : Harness
     {
         DuelServer.Backend.Maintenance = "2026-12-16 06:00 UTC";
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        AgreeAndLogin("Guest");
         Until(() => Screen().Contains("PopupServerMaintenance(Clone)/_lbDate: 2026-12-16 06:00 UTC"));
         Assert.Contains("PopupServerMaintenance(Clone)/_lbDescr: The game is under maintenance.", Screen());
 
@@ -105,7 +105,7 @@ public class SignInTests : Harness
     {
         DuelServer.Backend.MinVersion = new System.Version(1, 1, 0);
         Boot();
-        Run("click UIToggle#1.Set true", "click UIToggle#2.Set true", "click PopupTerms.CheckToggles", "click UITitle.OnClickGuestLogin");
+        AgreeAndLogin("Guest");
         Until(() => Screen().Contains("PopupUpdateInfo(Clone)/_lbDescr: A new version of the game is out."));
 
         Run("click PopupUpdateInfo.OnClickOK");

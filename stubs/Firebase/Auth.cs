@@ -17,6 +17,9 @@ namespace Firebase.Auth
         internal readonly string provider;
         internal readonly string account;
         internal Credential(string provider, string account) { this.provider = provider; this.account = account; }
+
+        /// <summary>The provider account that the credential names, as "provider:account".</summary>
+        internal string key { get { return provider + ":" + account; } }
     }
 
     public static class GoogleAuthProvider
@@ -91,7 +94,7 @@ namespace Firebase.Auth
             string uid = UserOf(credential);
             if (uid == null)
             {
-                uid = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(credential.provider + ":" + credential.account))).Substring(0, 28).ToLowerInvariant();
+                uid = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(credential.key))).Substring(0, 28).ToLowerInvariant();
                 Keep(credential, uid);
             }
             return SignIn(new FirebaseUser { UserId = uid, DisplayName = credential.account, Email = "", IsAnonymous = false });
@@ -100,13 +103,13 @@ namespace Firebase.Auth
         /// <summary>The user that the provider account has, or null.</summary>
         internal static string UserOf(Credential credential)
         {
-            string key = credential.provider + ":" + credential.account + "=";
+            string key = credential.key + "=";
             return File.Exists(LinksPath) ? File.ReadAllLines(LinksPath).Where(l => l.StartsWith(key)).Select(l => l.Substring(key.Length)).LastOrDefault() : null;
         }
 
         internal static void Keep(Credential credential, string uid)
         {
-            File.AppendAllLines(LinksPath, new[] { credential.provider + ":" + credential.account + "=" + uid });
+            File.AppendAllLines(LinksPath, new[] { credential.key + "=" + uid });
         }
 
         private Task<FirebaseUser> SignIn(FirebaseUser user)
