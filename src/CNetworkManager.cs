@@ -159,6 +159,7 @@ public class CNetworkManager : MonoBehaviour
     public void OnDisconnected(NetworkMessage netMsg)
     {
         Debug.LogError("Disconnected from server");
+        CancelInvoke("CheckForConnectionError");
         PopupCommonAlert.Create("DISCONNECT_RESTART", new PopupCommonAlert.Callback(this.ProcessServerError), false, true);
     }
 

@@ -21,6 +21,8 @@ public class FirebaseManager : MonoBehaviour
     private Firebase.Auth.FirebaseUser _user;
 
     private string _googlIdToken = string.Empty;
+    // The Facebook token that a link was made with; AuthTransit reads it after FB.LogOut.
+    private string _facebookToken = string.Empty;
 
     // 직전에 로그인했던게 게스트인지 체크하는 정보값
     private string _strGuestUid = string.Empty;
@@ -327,8 +329,8 @@ public class FirebaseManager : MonoBehaviour
 
             Debug.Log("login token received");
 
-            // In transit mode the Facebook access token is left alive because LinkFacebook and
-            // AuthTransit still read it.
+            // In transit mode the Facebook access token is left alive because LinkFacebook still
+            // reads it.
             if (_isTransit)
             { //for transit
                 LinkFacebook();
@@ -603,7 +605,8 @@ public class FirebaseManager : MonoBehaviour
 
         Indicator.Instance.Show();
         auth = FirebaseAuth.DefaultInstance;
-        Credential credential = FacebookAuthProvider.GetCredential(AccessToken.CurrentAccessToken.TokenString);
+        _facebookToken = AccessToken.CurrentAccessToken.TokenString;
+        Credential credential = FacebookAuthProvider.GetCredential(_facebookToken);
 
         if (auth.CurrentUser != null)
         {
@@ -742,7 +745,7 @@ public class FirebaseManager : MonoBehaviour
         // the two when this runs.
         Credential credential = (lastLoginType == FirebaseManager.LOGIN_METHOD.GOOGLE_LOGIN) ?
             GoogleAuthProvider.GetCredential(_googlIdToken, null) :
-            FacebookAuthProvider.GetCredential(AccessToken.CurrentAccessToken.TokenString);
+            FacebookAuthProvider.GetCredential(_facebookToken);
 
         Debug.Log(lastLoginType == FirebaseManager.LOGIN_METHOD.GOOGLE_LOGIN ? "GOOGLE" : "FACEBOOK");
 

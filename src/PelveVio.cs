@@ -135,6 +135,7 @@ public class PelveVio : MonoBehaviour
             else
                 Debug.LogError("Load Failed");
 
+            www.Dispose();
             // The flag set at the start is left true here and on success. Clearing it is up to
             // whoever reads IsRequesting.
             result("TIMEOUT");
@@ -149,6 +150,7 @@ public class PelveVio : MonoBehaviour
         Debug.Log("Connection : " + www.GetRequestHeader("Connection"));
         Debug.Log("Gzip Encoding : " + www.GetRequestHeader("Accept-Encoding"));
         Debug.Log("duelToken : " + (string.IsNullOrEmpty(www.GetRequestHeader("duelToken")) ? "<empty>" : "<set>"));
+        www.Dispose();
 
         //removed Google Firebase Error Message in login protocol
         for (int i = 0; i < message.Length; i++)

@@ -111,9 +111,18 @@ public class PelveVioCMD : MonoBehaviour
 		}
 		else if (text != string.Empty)
 		{
-			// Parsing happens before the indicator is hidden, so malformed JSON throws here and
-			// leaves the indicator visible and IsRequesting true.
-			PelveVio.Response response = JsonMapper.ToObject<PelveVio.Response> (text);
+			// A reply that is not JSON, such as a proxy's error page, is a failed request, as the
+			// HTTP errors that Query passes on as "TIMEOUT" are.
+			PelveVio.Response response;
+			try
+			{
+				response = JsonMapper.ToObject<PelveVio.Response> (text);
+			}
+			catch (JsonException)
+			{
+				ProcessFinishedRequests (cmd, "TIMEOUT", callBack, errorCallback);
+				return;
+			}
 			// Server time is taken from every parsed reply, success or error, before the result
 			// code is checked.
 			GameContext.Instance.ServerTime = response.time;

@@ -1,5 +1,9 @@
 // The start, the title and sign-in, run through the start's scene table and typed commands.
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -111,6 +115,31 @@ public class SignInTests : Harness
         Run("click PopupUpdateInfo.OnClickOK");
         Assert.Equal("https://store.example/duel-baseball", Application.OpenedUrls.Last());
         Assert.True(Application.HasQuit);
+    }
+
+    [Fact]
+    public void AReplyThatIsNotJsonShowsTheRestartAlert()
+    {
+        Boot();
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string page = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        var proxy = new HttpListener();
+        proxy.Prefixes.Add(page);
+        proxy.Start();
+        Task.Run(() =>
+        {
+            HttpListenerResponse reply = proxy.GetContext().Response;
+            reply.OutputStream.Write(Encoding.UTF8.GetBytes("<html><body>502 Bad Gateway</body></html>"));
+            reply.Close();
+        });
+        UnityEngine.Networking.UrlMap.Map("https://duel-server.example/", page);
+
+        AgreeAndLogin("Guest");
+        Until(() => Screen().Contains("popups: PopupCommonAlert"));
+        Assert.False(PelveVio.Instance.IsRequesting);
+        proxy.Stop();
     }
 
     [Fact]
