@@ -234,7 +234,7 @@ public class AceCoverPageScroll : MonoBehaviour {
 								int iCnt = 0;
 								foreach ( UIWidget wid in uo._listChildWidget ) {
 									
-									wid.depth	= uo._listChildWidgetInitialDepth[iCnt] + uo._tex.depth ;
+									wid.depth	= uo._listChildWidgetInitialDepth[iCnt] + (int)(z*1000) ;
 									++iCnt;
 								}
 							}
@@ -503,7 +503,7 @@ public class AceCoverPageScroll : MonoBehaviour {
 	/// least m_iShowCnt-1 pages.
 	/// </summary>
 	void ChangeDraw() {
-		if ( m_DrawUnits == null ) {
+		if ( m_DrawUnits == null || m_iChildCnt < 1 ) {
 			return;
 		}
 

@@ -54,7 +54,7 @@ public class AceSpriteChanger : MonoBehaviour {
 		{
 			this.gameObject.SetActive(true);
 
-			m_sprite.spriteName = Prefix + variable;
+			SetSprite(variable);
 
 			UISpriteData data = m_sprite.GetAtlasSprite();
 			if (data == null)

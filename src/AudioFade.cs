@@ -51,8 +51,9 @@ public class AudioFade
     {
         float startVolume = audio.volume;
         fadeApplyTime = fadeApplyTime <= 0 ? audio.time - fadeStartTime : fadeApplyTime;
+        audio.volume = 0;
 
-        while (audio.volume > 2)
+        while (audio.volume < startVolume)
         {
             if (audio.time > fadeStartTime)
             {
@@ -60,7 +61,6 @@ public class AudioFade
             }
             yield return null;
         }
-        audio.Stop();
         audio.volume = startVolume;
     }
 }

@@ -212,10 +212,14 @@ public class SoundPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the slot last played; before any Play the index is still -1.
+    /// Uses the slot last played; before any Play there is none, and nothing fades.
     /// </summary>
     public void PlayFadeOut(float fadeStartTime, float fadeApplyTime, string fileName, float WaitTime = 0, float pitch = 1)
     {
+        if (_idxList < 0)
+        {
+            return;
+        }
         AudioSourceSlot slot = _listAudioSlot[_idxList];
         IEnumerator coroutine = slot.AudioFade.FadeOut(slot.AudioSource, fadeStartTime, fadeApplyTime);
         StartCoroutine(coroutine);
@@ -223,6 +227,10 @@ public class SoundPlayer : MonoBehaviour
 
     public void PlayFadeIn(float fadeStartTime, float fadeApplyTime, string fileName, float WaitTime = 0, float pitch = 1)
     {
+        if (_idxList < 0)
+        {
+            return;
+        }
         AudioSourceSlot slot = _listAudioSlot[_idxList];
         IEnumerator coroutine = slot.AudioFade.FadeIn(slot.AudioSource, fadeStartTime, fadeApplyTime);
         StartCoroutine(coroutine);

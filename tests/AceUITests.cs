@@ -72,8 +72,34 @@ public class AceUITests : Harness
 
         sprite.SetSprite("03");
         Assert.Equal("rank_03", sprite.GetComponent<UISprite>().spriteName);
+        sprite.SetDefaultSprite("99", "03");
+        Assert.Equal("rank_03", sprite.GetComponent<UISprite>().spriteName);
         sprite.SetSprite(null);
         Assert.False(sprite.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheCoverPageScrollKeepsAPagesWidgetsInOrderAndTakesNoPages()
+    {
+        AceCoverPageScroll scroll = null, empty = null;
+        UITexture page = null;
+        UIWidget name = null;
+        Scene(() =>
+        {
+            scroll = Scenes.Add<AceCoverPageScroll>("Scroll");
+            page = Scenes.Child<UITexture>(scroll, "Page");
+            name = Scenes.Child<UIWidget>(page, "Name");
+            empty = Scenes.Add<AceCoverPageScroll>("Empty");
+        });
+        page.depth = 5;
+        name.depth = 6;
+        empty.m_bLoop = true;
+
+        scroll.Init();
+        empty.Init();
+        Frames(0.1f);
+
+        Assert.Equal(1, name.depth - page.depth);
     }
 
     [Fact]
