@@ -21,9 +21,9 @@ public class BTRunner : BTPlayer
         // A runner with no current base is hidden.
         gameObject.SetActive(_runnerInfo.CurrentBase != BaseType.NONE);
 
-        // Set Position to Base - Home
+        // Set Position to Base
 
-        transform.position = CoreResourceManager.Instance.Ground.GetBase(Ground.BasePosition.HOME_BASE).transform.position;
+        SetCurrentBase(_runnerInfo.CurrentBase);
 
     }
 

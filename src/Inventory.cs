@@ -50,7 +50,7 @@ public class InventoryAsset
 	{
 		var metaAsset = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(assetCode);
 		var lv = GetLv();
-		var reqCardCnt = metaAsset.GetLvCnt(lv);
+		var reqCardCnt = metaAsset == null ? 0 : metaAsset.GetLvCnt(lv);
 		
 		return GetTotalCnt() - reqCardCnt;
 	}

@@ -40,7 +40,7 @@ public class PopupRanking : UIFullScreenPopup
     }
 
     /// <summary>
-    /// The break comes after the add, so up to MAX_SLOT_NUM + 1 (51) slots are created.
+    /// The break comes after the add, so up to MAX_SLOT_NUM (50) slots are created.
     /// </summary>
     public void SetRankingSlots()
     {
@@ -56,7 +56,7 @@ public class PopupRanking : UIFullScreenPopup
             // Slot 정보 입력            
             rankingSlot.SetInfo(rankInfo);
             _listRankingSlot.Add(rankingSlot);
-			if (idx >= MAX_SLOT_NUM)
+			if (idx >= MAX_SLOT_NUM - 1)
 				break;
 
 			++idx;

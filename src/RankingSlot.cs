@@ -71,8 +71,7 @@ public class RankingSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// When teamDetail is missing, _otherTeamInfo stays null and the ShowPopupProfile call below
-    /// sends the request again.
+    /// When teamDetail is missing, _otherTeamInfo stays null and no profile is shown.
     /// </summary>
     public void ProcessOtherTeamInfo(LitJson.JsonData data)
     {
@@ -80,9 +79,8 @@ public class RankingSlot : MonoBehaviour
         if (teamDetail != null)
         {
             _otherTeamInfo = LitJson.JsonMapper.ToObject<OtherTeamInfo>(teamDetail.ToJson());
+            ShowPopupProfile();
         }
-
-        ShowPopupProfile();
     }
 
     /// <summary>

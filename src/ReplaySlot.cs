@@ -85,8 +85,7 @@ public class ReplaySlot : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The lobby is told of success even when the response has no "replay" node, in which case
-	/// ReplayTotalData keeps its previous value.
+	/// The lobby is told of success only when the response has a "replay" node.
 	/// </summary>
 	public void ProcessReplay(JsonData data) {
 		IDictionary dic = data;
@@ -95,10 +94,10 @@ public class ReplaySlot : MonoBehaviour {
 			ReplayTotalData replayTotalData = JsonMapper.ToObject<ReplayTotalData> ( replayData.ToJson () );
 			replayTotalData.ConvertData ();
 			GlobalData.Instance.ReplayTotalData = replayTotalData;
-		}
 
-		if( UILobby.Instance != null ) {
-			UILobby.Instance.OnReplaySuccess();
+			if( UILobby.Instance != null ) {
+				UILobby.Instance.OnReplaySuccess();
+			}
 		}
 	}
 }

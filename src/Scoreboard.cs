@@ -60,8 +60,8 @@ public class Scoreboard : MonoBehaviour {
 	/// </summary>
 	public void AddScore() {
 		int scoreMoney = 0;
-		// scoreMoney holds the target score. In a live match it is set once from the player's side,
-		// and in a replay it is overwritten per side below.
+		// scoreMoney holds the target score. In a live match it is set from the player's side, and
+		// for the other side below; in a replay it is set per side below.
 		if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH ) {
 			scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.HomeScore : GamePlayManager.Instance.PlayResultMsg.AwayScore;
 		}
@@ -83,6 +83,9 @@ public class Scoreboard : MonoBehaviour {
 			int score = int.Parse( _lbScoreOther.text );
 			if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
 				scoreMoney = GamePlayManager.Instance.PlayResultMsg.AwayScore;
+			}
+			else if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH ) {
+				scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.AwayScore : GamePlayManager.Instance.PlayResultMsg.HomeScore;
 			}
 
 			if( scoreMoney <= score ) {

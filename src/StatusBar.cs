@@ -80,10 +80,11 @@ public class StatusBar : MonoBehaviour {
 	}
 
 	void Update () {
-		// Only the level label is refreshed here. The level sprite keeps the value set in Start.
+		// The level label and sprite are refreshed here when the level changes.
 		if (_lv != GameContext.Instance.TeamInfo.lv) {
 			_lv = GameContext.Instance.TeamInfo.lv;
 			_lbLv.text = _lv.ToString();
+			_sprChangerLv.SetSprite(string.Format("{0:000}", _lv));
 		}
 
 		if (GameContext.Instance.Inventory.GetOwnAsset (GameConstant.apAssetCode) != null && _ap != GameContext.Instance.Inventory.GetOwnAsset (GameConstant.apAssetCode).GetTotalCnt ()) {

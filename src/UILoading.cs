@@ -57,7 +57,7 @@ public class UILoading : MonoBehaviour
     void Update()
     {
         _timePassed += Time.deltaTime;
-        _progressBar.value = _timePassed;
+        _progressBar.value = _timePassed / 2f;
 
         // Progress and activation both follow elapsed time, so the bar reaches full at 2 seconds
         // and the scene switches once loading allows.

@@ -113,7 +113,8 @@ public class UIMainGameReplay : UIMainGame
     {
         _isPaused = true;
         Time.timeScale = 0;
-        // The game stays paused while the confirm popup is open. Cancel resumes it.
+        // The game stays paused while the confirm popup is open. Cancel resumes it, unless the
+        // player had paused it.
         PopupCommonConfirm.Create("PopupCommonConfirm_gameClose_002", OnConfirmExit, OnCancelExit, false, true);
     }
     
@@ -126,8 +127,8 @@ public class UIMainGameReplay : UIMainGame
     
     public void OnCancelExit()
     {
-        _isPaused = false;
-        Time.timeScale = 1f;
+        _isPaused = _goBtnPlay.activeSelf;
+        Time.timeScale = _isPaused ? 0 : 1f;
     }
     #endregion
 

@@ -201,7 +201,7 @@ public class UIMainGameTemp : MonoBehaviour
     public void OnClickDoublePlay()
     {
         _goMenu.SetActive(false);
-        TempGamePlayManager.Instance.PitchingResult = PitchingResultType.STRIKE;
+        TempGamePlayManager.Instance.PitchingResult = PitchingResultType.DOUBLE_PLAY;
         BTPlayManager.Instance.PlayBT(BTPlayManager.BT_TYPE.BT_DOUBLE_PLAY);
     }
 
