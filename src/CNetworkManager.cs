@@ -28,7 +28,7 @@ public class CNetworkManager : MonoBehaviour
     void Awake()
     {
         // The first instance becomes the singleton and survives scene loads; a later duplicate
-        // destroys its own GameObject.
+        // destroys its own GameObject and builds no client.
         if (_instance == null)
         {
             _instance = this;
@@ -36,9 +36,8 @@ public class CNetworkManager : MonoBehaviour
         else if (_instance != this)
         {
             Destroy(gameObject);
+            return;
         }
-        // This still runs on a duplicate being destroyed, so the duplicate also builds its own
-        // client and handlers.
         _netClient = new NetworkClient();
         RegisterHandlers();
 

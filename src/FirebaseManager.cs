@@ -548,8 +548,18 @@ public class FirebaseManager : MonoBehaviour
     public void ProcessRegistTeam(JsonData data)
     {
         PlayerPrefManager.Instance.SetIntForKey("last_login_method", (int)GameContext.Instance.LastLoginMethod);
+
+        if (ToastManager.Instance != null)
+        {
+            ToastManager.Instance.SetUserId();
+            ToastManager.Instance.TraceActivation();
+            ToastManager.Instance.TraceEvent(ToastEventType.GAME_LOADING);
+        }
+
         SetAuthInfo(data);
         StartCoroutine(TitleSceneManager.Instance.GetInitialInfos());
+
+        _authRefreshEnable = true;
     }
 
     public void SetAuthInfo(JsonData data)
@@ -599,7 +609,7 @@ public class FirebaseManager : MonoBehaviour
     private void LinkFacebook()
     {
         // Refresh stays off through the link, since uid and token are about to change; it is
-        // turned back on only by ProcessAuth.
+        // turned back on by ProcessAuth, or by OnCancelTransit when the guest plays on.
         _authRefreshEnable = false;
         GameContext.Instance.LastLoginMethod = FirebaseManager.LOGIN_METHOD.FACEBOOK_LOGIN;
 
@@ -731,6 +741,8 @@ public class FirebaseManager : MonoBehaviour
             FB.LogOut();
 
         GameContext.Instance.LastLoginMethod = FirebaseManager.LOGIN_METHOD.ANONYMOUS_LOGIN;
+        // The guest plays on, so the refresh that the link turned off is on again.
+        _authRefreshEnable = true;
     }
 
     //트랜짓

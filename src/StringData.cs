@@ -114,8 +114,8 @@ public class DataParser : MonoBehaviour
 
 
     /// <summary>
-    /// The loop never yields while waiting, so it ends only if the request is already done when it
-    /// starts.
+    /// Waits a frame at a time until the request is done; one already done when it starts ends at
+    /// once.
     /// </summary>
     IEnumerator AndroidJsonFileByte(string filePath)
     {
@@ -126,8 +126,10 @@ public class DataParser : MonoBehaviour
             if (loadjsonfile != null && loadjsonfile.isDone == true)
             {
                 _jsonFileByte = loadjsonfile.bytes;
+                loadjsonfile.Dispose();
                 yield break;
             }
+            yield return null;
         }
     }
 

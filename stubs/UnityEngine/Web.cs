@@ -20,7 +20,7 @@ namespace UnityEngine
     }
 
     /// <summary>Loads a file, or a URL through UnityWebRequest; a file is read at once.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly Networking.UnityWebRequest request;
         private readonly byte[] fileBytes;
@@ -43,6 +43,7 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !isDone; } }
         public byte[] bytes { get { return request != null ? request.downloadHandler.data : fileBytes ?? new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
+        public void Dispose() { request?.Dispose(); }
     }
 }
 
