@@ -71,6 +71,10 @@ public class LobbyTests : Harness
         string ranking = Screen();
         Assert.True(ranking.IndexOf("Ice Bears") < ranking.IndexOf("Seaside Gulls") && ranking.IndexOf("Seaside Gulls") < ranking.IndexOf("Desert Foxes"));
 
+        Object.FindObjectOfType<RankingSlot>().ProcessOtherTeamInfo(LitJson.JsonMapper.ToObject("{}"));
+        Run("wait 1");
+        Assert.DoesNotContain("PopupProfile", Screen());
+
         Run("click RankingSlot.OnClickSlot");
         Until(() => Screen().Contains("PopupProfile(Clone)/_lbUserName: Ice Bears"));
     }

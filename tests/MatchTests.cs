@@ -156,4 +156,20 @@ public class MatchTests : Harness
         Assert.True(manager.IsOffense());
         Assert.Equal(4, manager.ListRunnerInfo.Count);
     }
+
+    [Fact]
+    public void TheOpponentsRunCountsToItsOwnScore()
+    {
+        GamePlayManager manager = null;
+        GlobalData global = null;
+        Scoreboard board = null;
+        Scene(() => { global = Scenes.Add<GlobalData>("GlobalData"); manager = Scenes.Add<GamePlayManager>("GamePlayManager"); board = Scenes.Add<Scoreboard>("Scoreboard"); });
+        global.MatchSuccess = new SCMatchSucess { HomeAway = TeamType.HOME };
+        board.SetScoreBoard();
+
+        manager.PlayResultMsg.AwayScore = 1;
+        board.AddScore();
+        Assert.Contains("Scoreboard/_lbScoreOther: 1", Screen());
+        Assert.Contains("Scoreboard/_lbScoreMine: 0", Screen());
+    }
 }

@@ -1,5 +1,5 @@
 // The shared classes that the jobs rest on: the team's state from the backend's replies, the popup
-// stack, the timer and the kept settings.
+// stack, the timer, the sound players' fades and the kept settings.
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -74,6 +74,31 @@ public class SharedClassesTests : Harness
         Frames(1.5f);
         Assert.Equal((1, false, 0f), (called, down.IsCounting(), down.GetRemainTime()));
         Assert.True(up.IsCounting());
+    }
+
+    [Fact]
+    public void MusicFadesInFromSilenceAndNoSoundFadesBeforeOneIsPlayed()
+    {
+        BGMPlayer music = null;
+        SoundPlayer sound = null;
+        AudioSource source = null;
+        Scene(() =>
+        {
+            music = Scenes.Add<BGMPlayer>("BGMPlayer");
+            source = Scenes.Set(music, "_listAudioSlot", Scenes.Children<AudioSourceSlot>("AudioSourceSlot", 2))[0].GetComponent<AudioSource>();
+            sound = Scenes.Add<SoundPlayer>("SoundPlayer");
+            Scenes.Set(sound, "_listAudioSlot", Scenes.Children<AudioSourceSlot>("AudioSourceSlot", 4));
+        });
+        source.time = 1f;
+
+        music.PlayFadeIn(0f, 2f);
+        Frames(1f);
+        Assert.InRange(source.volume, 0.3f, 0.7f);
+        Frames(1.5f);
+        Assert.Equal(1f, source.volume);
+
+        sound.PlayFadeOut(0f, 1f, "select");
+        sound.PlayFadeIn(0f, 1f, "select");
     }
 
     [Fact]
