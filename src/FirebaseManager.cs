@@ -547,19 +547,8 @@ public class FirebaseManager : MonoBehaviour
 
     public void ProcessRegistTeam(JsonData data)
     {
-        PlayerPrefManager.Instance.SetIntForKey("last_login_method", (int)GameContext.Instance.LastLoginMethod);
-
-        if (ToastManager.Instance != null)
-        {
-            ToastManager.Instance.SetUserId();
-            ToastManager.Instance.TraceActivation();
-            ToastManager.Instance.TraceEvent(ToastEventType.GAME_LOADING);
-        }
-
-        SetAuthInfo(data);
-        StartCoroutine(TitleSceneManager.Instance.GetInitialInfos());
-
-        _authRefreshEnable = true;
+        // The registered team's reply is a login's reply, and goes on as a normal login.
+        ProcessAuth(data);
     }
 
     public void SetAuthInfo(JsonData data)
