@@ -20,7 +20,7 @@ public class FirebaseManager : MonoBehaviour
 
     private Firebase.Auth.FirebaseUser _user;
 
-    private string _googlIdToken = string.Empty;
+    private string _googleIdToken = string.Empty;
     // The Facebook token that a link was made with; AuthTransit reads it after FB.LogOut.
     private string _facebookToken = string.Empty;
 
@@ -202,7 +202,7 @@ public class FirebaseManager : MonoBehaviour
         }
         else
         {
-            _googlIdToken = string.Empty;
+            _googleIdToken = string.Empty;
 
             Task<Google.GoogleSignInUser> signInTask = Google.GoogleSignIn.DefaultInstance.SignIn();
             var signInCompleted = new TaskCompletionSource<Firebase.Auth.FirebaseUser>();
@@ -228,7 +228,7 @@ public class FirebaseManager : MonoBehaviour
                 }
                 else
                 {
-                    _googlIdToken = task.Result.IdToken;
+                    _googleIdToken = task.Result.IdToken;
                     Debug.Log("Google Signin Success");
 
                     if (_isTransit)
@@ -240,7 +240,7 @@ public class FirebaseManager : MonoBehaviour
                     }
                     else
                     {
-                        Credential credential = GoogleAuthProvider.GetCredential(_googlIdToken, null);
+                        Credential credential = GoogleAuthProvider.GetCredential(_googleIdToken, null);
 
                         auth.SignInWithCredentialAsync(credential).ContinueWith(authTask => OnMainThread(() =>
                         {
@@ -317,12 +317,12 @@ public class FirebaseManager : MonoBehaviour
         if (FB.IsLoggedIn)
         {
             // AccessToken class will have session details
-            var aToken = AccessToken.CurrentAccessToken;
+            var accessToken = AccessToken.CurrentAccessToken;
             // Print current access token's User ID
-            Debug.Log("USERID = " + aToken.UserId);
+            Debug.Log("USERID = " + accessToken.UserId);
 
             // Print current access token's granted permissions
-            foreach (string perm in aToken.Permissions)
+            foreach (string perm in accessToken.Permissions)
             {
                 Debug.Log(perm);
             }
@@ -447,27 +447,22 @@ public class FirebaseManager : MonoBehaviour
     /// </summary>
     public void Authenticate(LOGIN_METHOD loginMethod)
     {
-        string result = "null";
         GameContext.Instance.LastLoginMethod = loginMethod;
         _user = auth.CurrentUser;
 
-        Task<string> task = User.TokenAsync(true);
-
-        task.ContinueWith(ttask => OnMainThread(() => {
-            if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
+        User.TokenAsync(true).ContinueWith(tokenTask => OnMainThread(() => {
+            if (tokenTask.IsCompleted && !tokenTask.IsFaulted && !tokenTask.IsCanceled)
             {
-                result = ttask.Result;
+                _strResultToken = tokenTask.Result;
             }
             else
             {
-                result = "no";
+                _strResultToken = "no";
             }
-            _strResultToken = result;
             _strResultUid = User.UserId;
-            System.Guid newGuid = System.Guid.NewGuid();
             // A new device id is generated on every authentication, so it changes per login, and
             // AuthRefresh sends this latest value.
-            _strDid = newGuid.ToString();
+            _strDid = System.Guid.NewGuid().ToString();
 
             if (loginMethod == LOGIN_METHOD.ANONYMOUS_LOGIN)
             {
@@ -619,21 +614,16 @@ public class FirebaseManager : MonoBehaviour
                     Debug.Log("Link With Facebook Success");
                     _user = task.Result;
 
-                    string result = "null";
-                    Task<string> taskAuthToken = User.TokenAsync(true);
-
-                    taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
+                    User.TokenAsync(true).ContinueWith(tokenTask => OnMainThread(() =>
                     {
-                        if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
+                        if (tokenTask.IsCompleted && !tokenTask.IsFaulted && !tokenTask.IsCanceled)
                         {
-                            result = ttask.Result;
+                            _strResultToken = tokenTask.Result;
                         }
                         else
                         {
-                            result = "no";
+                            _strResultToken = "no";
                         }
-
-                        _strResultToken = result;
                         _strResultUid = User.UserId;
                         FB.LogOut();
                         StartCoroutine(PelveVioCMD.Instance.Authenticate_Transit(
@@ -664,7 +654,7 @@ public class FirebaseManager : MonoBehaviour
         Indicator.Instance.Show();
 
         auth = FirebaseAuth.DefaultInstance;
-        Credential credential = GoogleAuthProvider.GetCredential(_googlIdToken, null);
+        Credential credential = GoogleAuthProvider.GetCredential(_googleIdToken, null);
 
         if (auth.CurrentUser != null)
         {
@@ -677,21 +667,16 @@ public class FirebaseManager : MonoBehaviour
                     Debug.Log("Link With Google Success");
                     _user = task.Result;
 
-                    string result = "null";
-                    Task<string> taskAuthToken = User.TokenAsync(true);
-
-                    taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
+                    User.TokenAsync(true).ContinueWith(tokenTask => OnMainThread(() =>
                     {
-                        if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
+                        if (tokenTask.IsCompleted && !tokenTask.IsFaulted && !tokenTask.IsCanceled)
                         {
-                            result = ttask.Result;
+                            _strResultToken = tokenTask.Result;
                         }
                         else
                         {
-                            result = "no";
+                            _strResultToken = "no";
                         }
-
-                        _strResultToken = result;
                         _strResultUid = User.UserId;
 
                         // Unlike the Facebook path, no provider sign-out is done here; GoogleLogin
@@ -745,7 +730,7 @@ public class FirebaseManager : MonoBehaviour
         // Any method other than Google is treated as Facebook, so LastLoginMethod must be one of
         // the two when this runs.
         Credential credential = (lastLoginType == FirebaseManager.LOGIN_METHOD.GOOGLE_LOGIN) ?
-            GoogleAuthProvider.GetCredential(_googlIdToken, null) :
+            GoogleAuthProvider.GetCredential(_googleIdToken, null) :
             FacebookAuthProvider.GetCredential(_facebookToken);
 
         Debug.Log(lastLoginType == FirebaseManager.LOGIN_METHOD.GOOGLE_LOGIN ? "GOOGLE" : "FACEBOOK");
@@ -765,21 +750,16 @@ public class FirebaseManager : MonoBehaviour
                 Debug.Log("START SIGN IN COMPLETE");
                 _user = task.Result;
 
-                string result = "null";
-                Task<string> taskAuthToken = User.TokenAsync(true);
-
-                taskAuthToken.ContinueWith(ttask => OnMainThread(() =>
+                User.TokenAsync(true).ContinueWith(tokenTask => OnMainThread(() =>
                 {
-                    if (ttask.IsCompleted && !ttask.IsFaulted && !ttask.IsCanceled)
+                    if (tokenTask.IsCompleted && !tokenTask.IsFaulted && !tokenTask.IsCanceled)
                     {
-                        result = ttask.Result;
+                        _strResultToken = tokenTask.Result;
                     }
                     else
                     {
-                        result = "no";
+                        _strResultToken = "no";
                     }
-
-                    _strResultToken = result;
                     _strResultUid = User.UserId;
                     StartCoroutine(PelveVioCMD.Instance.Authenticate_Transit(
                         _strGuestUid,
