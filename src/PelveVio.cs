@@ -56,9 +56,9 @@ public class PelveVio : MonoBehaviour
     /// Replaces the token sent as the duelToken header on every later request. Passing null or
     /// empty makes later requests go out unauthenticated.
     /// </summary>
-    public void SetDuelToken(string mpbToken)
+    public void SetDuelToken(string duelToken)
     {
-        _duelToken = mpbToken;
+        _duelToken = duelToken;
         Debug.Log("Duel Token : " + (string.IsNullOrEmpty(_duelToken) ? "<empty>" : "<set>"));
     }
 
@@ -149,7 +149,7 @@ public class PelveVio : MonoBehaviour
         // is logged only as set or empty so its value stays out of the log.
         Debug.Log("Connection : " + www.GetRequestHeader("Connection"));
         Debug.Log("Gzip Encoding : " + www.GetRequestHeader("Accept-Encoding"));
-        Debug.Log("duelToken : " + (string.IsNullOrEmpty(www.GetRequestHeader("duelToken")) ? "<empty>" : "<set>"));
+        Debug.Log("duelToken : " + (string.IsNullOrEmpty(www.GetRequestHeader(DUEL_TOKEN)) ? "<empty>" : "<set>"));
         www.Dispose();
 
         //removed Google Firebase Error Message in login protocol

@@ -8,8 +8,8 @@ public class PelveVioCMD : MonoBehaviour
 	private static PelveVioCMD _instance = null;
 	public SuccessCallback _successCallback;
 	public ErrorCallback _errorCallback;
-	private int _cntFailCnt;
-	private int _cntUnknownErrorCnt;
+	private int _failCount;
+	private int _unknownErrorCount;
 	
 	// 응답.
 	public class Response : INetworkResponse
@@ -80,7 +80,7 @@ public class PelveVioCMD : MonoBehaviour
 			Destroy(this.gameObject);  
 		//
 		DontDestroyOnLoad(this); 
-		_cntUnknownErrorCnt = 0;
+		_unknownErrorCount = 0;
 	}
 	
 	public void ProcessFinishedRequests(string cmd, string text, SuccessCallback callBack, ErrorCallback errorCallback = null)
@@ -95,7 +95,7 @@ public class PelveVioCMD : MonoBehaviour
 		{
 			// Only counted up here and never read or reset in this class, so it grows by one per
 			// timeout for the life of the object.
-			++_cntFailCnt;
+			++_failCount;
 
 			// Confirming the popup runs ProcessTimeout, which loads the title scene; the pending
 			// success and error callbacks are never called on a timeout.
@@ -137,7 +137,7 @@ public class PelveVioCMD : MonoBehaviour
 			{
 				// A success clears the unknown-error counter, the same as an error handled by the
 				// caller's callback.
-				_cntUnknownErrorCnt = 0;
+				_unknownErrorCount = 0;
 				JsonData data = response.data;
 				
 				if(_successCallback != null)
@@ -152,19 +152,19 @@ public class PelveVioCMD : MonoBehaviour
 				JsonData errorParams = response.errorParams;
 				
 				// 에러 콜백을 먼저 처리한다.
-				bool biProcessed = false;
+				bool isProcessed = false;
 				if( _errorCallback!=null ) {
-					biProcessed = _errorCallback( resultCode, errorParams );	
+					isProcessed = _errorCallback( resultCode, errorParams );	
 				}
 				
 				// 콜백으로 처리가 안되었다면 기본 처리.
-				if( biProcessed==false ) {
+				if( isProcessed==false ) {
 					// ProcessError only reacts to four codes; any other code that the callback
 					// does not handle shows nothing to the player.
 					ProcessError( resultCode, errorParams );
 				}
 				else {
-					_cntUnknownErrorCnt = 0;
+					_unknownErrorCount = 0;
 				}
 			}
 		}
@@ -176,10 +176,8 @@ public class PelveVioCMD : MonoBehaviour
 	/// </summary>
 	public void ProcessError(string errorCode, JsonData errorParams)
 	{
-		// The counter is copied and cleared first, so it is zero after every call, whichever
-		// branch runs; the copy is not used below.
-		int cnt = _cntUnknownErrorCnt;
-		_cntUnknownErrorCnt = 0;
+		// The counter is cleared first, so it is zero after every call, whichever branch runs.
+		_unknownErrorCount = 0;
 		
 		// The JsonData error params are viewed as a dictionary so the helper can look up keys; the
 		// shown code does not check errorParams for null first.
