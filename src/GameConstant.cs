@@ -63,11 +63,11 @@ public static class GameConstant {
 
         // Login reward exchanges arrive as a JSON array; each element is serialized back to text
         // and mapped into an AssetExchange.
-        JsonData _exchange = AceUtil.Instance.GetArrayJsonData(data, dataDict, "loginRewardExchanges");
+        JsonData exchanges = AceUtil.Instance.GetArrayJsonData(data, dataDict, "loginRewardExchanges");
         // A missing or non-array value leaves the list untouched rather than clearing it.
-        if(_exchange != null && _exchange.IsArray == true) {
-            for(int i = 0; i < _exchange.Count; i++) {
-                loginRewardExchanges.Add(JsonMapper.ToObject<AssetExchange>(_exchange[i].ToJson()));
+        if(exchanges != null && exchanges.IsArray == true) {
+            for(int i = 0; i < exchanges.Count; i++) {
+                loginRewardExchanges.Add(JsonMapper.ToObject<AssetExchange>(exchanges[i].ToJson()));
             }
         }
 

@@ -28,7 +28,7 @@ public class LanguageManager : MonoBehaviour
         set { _currentLangType = value; }
     }
 
-    public GameObject CurrentLangTypeObejct
+    public GameObject CurrentLangTypeObject
     {
         get { return _currentLangTypeObj; }
         set { _currentLangTypeObj = value; }
@@ -106,8 +106,8 @@ public class LanguageManager : MonoBehaviour
         // the current language atlas.
         if(_currentLangTypeObj && sprite)
         {
-            int langStatLength = "lang_".Length;
-            string name = AceUtil.Instance.Substr(spriteName, langStatLength, spriteName.Length - langStatLength);
+            int langPrefixLength = "lang_".Length;
+            string name = AceUtil.Instance.Substr(spriteName, langPrefixLength, spriteName.Length - langPrefixLength);
             UIAtlas atlas = _currentLangTypeObj.GetComponent<UIAtlas>();
             sprite.atlas = atlas;
             sprite.spriteName = name;

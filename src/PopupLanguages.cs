@@ -21,12 +21,12 @@ public class PopupLanguages : UIFullScreenPopup
 
     public void SetInfo()
     {
-        string currentLangtype = LanguageManager.Instance.GetCurrentLangType();
+        string currentLangType = LanguageManager.Instance.GetCurrentLangType();
 
-        Debug.LogError(currentLangtype);
+        Debug.LogError(currentLangType);
             
         // Unknown language codes leave every toggle off. Closing then falls back to English.
-        switch (currentLangtype)
+        switch (currentLangType)
         {
             case "EN":
                 {

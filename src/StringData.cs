@@ -62,9 +62,7 @@ public class DataParser : MonoBehaviour
         byte[] pBuffer = null;
         string jsonFileName = filename + ".json";
         string filePath = Application.streamingAssetsPath + "/" + jsonFileName;
-        bool isFileExistResFolder = true;
-
-        isFileExistResFolder = false;
+        bool isFileExistResFolder = false;
 
         // The coroutine runs only up to its first yield, so pBuffer holds whatever _jsonFileByte
         // already was; a file under ResPath replaces it.
@@ -171,8 +169,7 @@ public class DataParser : MonoBehaviour
         var data = GetStringData(id);
         if (data == null) return id;
 
-        SystemLanguage currentLangType;
-        currentLangType = LanguageManager.Instance != null? LanguageManager.Instance.CurrentLangType : SystemLanguage.English;
+        SystemLanguage currentLangType = LanguageManager.Instance != null? LanguageManager.Instance.CurrentLangType : SystemLanguage.English;
         return GetString(data, currentLangType);
     }
 
@@ -195,8 +192,7 @@ public class DataParser : MonoBehaviour
     /// </summary>
     private SystemLanguage GetCurrentLangType() {
         if (_currentLangType == SystemLanguage.Unknown) {
-            var currentLangType = LanguageManager.Instance != null ? LanguageManager.Instance.CurrentLangType : SystemLanguage.English;
-            _currentLangType = currentLangType;
+            _currentLangType = LanguageManager.Instance != null ? LanguageManager.Instance.CurrentLangType : SystemLanguage.English;
         } else if (LanguageManager.Instance != null && _currentLangType != LanguageManager.Instance.CurrentLangType) {
             _currentLangType = LanguageManager.Instance.CurrentLangType;
         }

@@ -19,16 +19,16 @@ public class UILoading : MonoBehaviour
     private bool _isDone;
     private float _timePassed;
 
-    AsyncOperation async_operation;
+    AsyncOperation _asyncOperation;
 
-    const int TOTAL_NUM = 5;
+    const int TUTORIAL_COUNT = 5;
 
     public void SetTutorial()
     {
         // Cycles tips 0 to 4 across launches; a stored index of 5 or more wraps to 0, e.g. index 4
         // loads "tutorial_05" and stores 5.
         int index = PlayerPrefManager.Instance.GetIntForKey("loading_tutorial_index");
-        if (index >= TOTAL_NUM)
+        if (index >= TUTORIAL_COUNT)
         {
             index = 0;
         }
@@ -63,23 +63,23 @@ public class UILoading : MonoBehaviour
         // and the scene switches once loading allows.
         if (_timePassed >= 2f)
         {
-            async_operation.allowSceneActivation = true;
+            _asyncOperation.allowSceneActivation = true;
         }
     }
 
     public IEnumerator StartLoad(int index)
     {
-        async_operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(index);
+        _asyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(index);
         // With activation held back, async progress stops at 0.9, so the loop ends there.
-        async_operation.allowSceneActivation = false;
+        _asyncOperation.allowSceneActivation = false;
 
         if (!_isDone)
         {
             _isDone = true;
 
-            while (async_operation.progress < 0.9f)
+            while (_asyncOperation.progress < 0.9f)
             {
-                _progressBar.value = async_operation.progress;
+                _progressBar.value = _asyncOperation.progress;
                 yield return true;
             }
         }
