@@ -18,7 +18,7 @@ public class tUnitObject
 
 public class AceCoverPageScroll : MonoBehaviour {
 
-	public delegate void OnChangeFun(GameObject obj, int iNowCut );
+	public delegate void OnChangeFun(GameObject obj, int iNowCur );
 
 	public event OnChangeFun OnChange;
 	public event OnChangeFun OnDragFun;
@@ -97,7 +97,7 @@ public class AceCoverPageScroll : MonoBehaviour {
 		for ( int i = 0; i < iChildCnt; ++i ) {
 
 			Transform  t	= trn.GetChild(i);
-			UITexture tex	= t.gameObject.GetComponent< UITexture >() as UITexture;
+			UITexture tex	= t.gameObject.GetComponent< UITexture >();
 			t.position		= outVec;
 
 			m_Units[i]		 	= new tUnitObject();
@@ -105,15 +105,15 @@ public class AceCoverPageScroll : MonoBehaviour {
 			m_Units[i]._trn		= t;
 			m_Units[i]._tex		= tex;
 
-			UIWidget[] widges	= m_Units[i]._go.GetComponentsInChildren<UIWidget>();
-			foreach ( UIWidget wid in widges ) {
+			UIWidget[] widgets	= m_Units[i]._go.GetComponentsInChildren<UIWidget>();
+			foreach ( UIWidget wid in widgets ) {
 
 				m_Units[i]._listChildWidget.Add( wid );
 				m_Units[i]._listChildWidgetInitialDepth.Add( wid.depth );
 			}
 			
 			if ( m_bUsePanel ) {
-				m_Units[i]._pnl = t.gameObject.GetComponent< UIPanel >() as UIPanel;
+				m_Units[i]._pnl = t.gameObject.GetComponent< UIPanel >();
 			}
 		}
 
@@ -413,8 +413,8 @@ public class AceCoverPageScroll : MonoBehaviour {
 						fLocAngle		*= -1;
 					}
 
-					float fAngelDiff	= fLocAngle - m_fLocationAngle;
-					m_fLocationAngle	+= fAngelDiff*0.3f;
+					float fAngleDiff	= fLocAngle - m_fLocationAngle;
+					m_fLocationAngle	+= fAngleDiff*0.3f;
 				}
 			}
 			else { 
@@ -424,8 +424,8 @@ public class AceCoverPageScroll : MonoBehaviour {
 					fLocAngle		*= -1;
 				}
 
-				float fAngelDiff	= fLocAngle - m_fLocationAngle;
-				m_fLocationAngle	+= fAngelDiff*0.3f;
+				float fAngleDiff	= fLocAngle - m_fLocationAngle;
+				m_fLocationAngle	+= fAngleDiff*0.3f;
 			}
 
 			MovePass:
@@ -601,17 +601,17 @@ public class AceCoverPageScroll : MonoBehaviour {
 
 		
 
-		float fAngle				= m_fLocationAngle;
+		float fLocationAngle		= m_fLocationAngle;
 
-		float fLocationAngle		= m_fAngleOne;
-		float fAngleH				= fLocationAngle / 2;
+		float fAngleOne				= m_fAngleOne;
+		float fAngleH				= fAngleOne / 2;
 
 		int iFrontCur				= 0;
 
-		if ( fAngle < fAngleH && fAngle > -fAngleH ) {
+		if ( fLocationAngle < fAngleH && fLocationAngle > -fAngleH ) {
 			iFrontCur 				= m_iNowCur;
 		}
-		else if ( fAngle < 0 ) {
+		else if ( fLocationAngle < 0 ) {
 			iFrontCur				= m_iNowCur+1;
 		}
 		else {
@@ -696,8 +696,8 @@ public class AceCoverPageScroll : MonoBehaviour {
 		m_bStartMove		= true;
 		m_bStop				= false;
 			
-		float fAngele		= m_fAngleOne;
-		float fAngleH		= fAngele/2;
+		float fAngle		= m_fAngleOne;
+		float fAngleH		= fAngle/2;
 
 		if ( m_iNowCur >= m_iMaxCur ) {
 			fAngleH			/= 2;
@@ -714,8 +714,8 @@ public class AceCoverPageScroll : MonoBehaviour {
 		m_bStartMove		= true;
 		m_bStop				= false;
 		
-		float fAngele		= m_fAngleOne;
-		float fAngleH		= fAngele/2;
+		float fAngle		= m_fAngleOne;
+		float fAngleH		= fAngle/2;
 
 		if ( m_iNowCur <= 0 ) {
 			fAngleH			/= 2;

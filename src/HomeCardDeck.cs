@@ -41,7 +41,7 @@ public class HomeCardDeck : MonoBehaviour
         _coverPageDeck.SetOnChangeFun(HandleOnChangeFun);
     }
 
-    private void HandleOnChangeFun(GameObject obj, int iNowCut)
+    private void HandleOnChangeFun(GameObject obj, int iNowCur)
     {
         VibrationPlayer.Instance.HapticSelection();
     }
