@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -124,7 +123,7 @@ public class BGMPlayer : MonoBehaviour
         {
             int preIdx = _idxList;
             // Advances round robin, wrapping to 0 at the end of the list.
-            _idxList = (_idxList + 1 == _listAudioSlot.Count) ? _idxList = 0 : _idxList += 1;
+            _idxList = (_idxList + 1 == _listAudioSlot.Count) ? 0 : _idxList + 1;
 
             _listAudioSlot[_idxList].AudioSource.clip = obj as AudioClip;
             if (WaitTime <= 0)
@@ -157,14 +156,12 @@ public class BGMPlayer : MonoBehaviour
     public void PlayFadeOut(float fadeStartTime, float fadeApplyTime, string fileName = null, float WaitTime = 0, float pitch = 1)
     {
         AudioSourceSlot slot = _listAudioSlot[_idxList];
-        IEnumerator coroutine = slot.AudioFade.FadeOut(slot.AudioSource, fadeStartTime, fadeApplyTime);
-        StartCoroutine(coroutine);
+        StartCoroutine(slot.AudioFade.FadeOut(slot.AudioSource, fadeStartTime, fadeApplyTime));
     }
 
     public void PlayFadeIn(float fadeStartTime, float fadeApplyTime, string fileName = null, float WaitTime = 0, float pitch = 1)
     {
         AudioSourceSlot slot = _listAudioSlot[_idxList];
-        IEnumerator coroutine = slot.AudioFade.FadeIn(slot.AudioSource, fadeStartTime, fadeApplyTime);
-        StartCoroutine(coroutine);
+        StartCoroutine(slot.AudioFade.FadeIn(slot.AudioSource, fadeStartTime, fadeApplyTime));
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -135,7 +134,7 @@ public class SoundPlayer : MonoBehaviour
             if (obj != null)
             {
                 // Round robin over the pool; once every slot is busy the oldest sound is cut off.
-                _idxList = (_idxList + 1 == _listAudioSlot.Count) ? _idxList = 0 : _idxList += 1;
+                _idxList = (_idxList + 1 == _listAudioSlot.Count) ? 0 : _idxList + 1;
                 _listAudioSlot[_idxList].AudioSource.pitch = pitch;
                 _listAudioSlot[_idxList].AudioSource.clip = obj as AudioClip;
 
@@ -174,7 +173,7 @@ public class SoundPlayer : MonoBehaviour
             Object obj = Resources.Load(sounds[(int)sound]);
             if (obj != null)
             {
-                _idxList = (_idxList + 1 == _listAudioSlot.Count) ? _idxList = 0 : _idxList += 1;
+                _idxList = (_idxList + 1 == _listAudioSlot.Count) ? 0 : _idxList + 1;
                 _listAudioSlot[_idxList].AudioSource.pitch = pitch;
                 _listAudioSlot[_idxList].AudioSource.clip = obj as AudioClip;
 
@@ -221,8 +220,7 @@ public class SoundPlayer : MonoBehaviour
             return;
         }
         AudioSourceSlot slot = _listAudioSlot[_idxList];
-        IEnumerator coroutine = slot.AudioFade.FadeOut(slot.AudioSource, fadeStartTime, fadeApplyTime);
-        StartCoroutine(coroutine);
+        StartCoroutine(slot.AudioFade.FadeOut(slot.AudioSource, fadeStartTime, fadeApplyTime));
     }
 
     public void PlayFadeIn(float fadeStartTime, float fadeApplyTime, string fileName, float WaitTime = 0, float pitch = 1)
@@ -232,8 +230,7 @@ public class SoundPlayer : MonoBehaviour
             return;
         }
         AudioSourceSlot slot = _listAudioSlot[_idxList];
-        IEnumerator coroutine = slot.AudioFade.FadeIn(slot.AudioSource, fadeStartTime, fadeApplyTime);
-        StartCoroutine(coroutine);
+        StartCoroutine(slot.AudioFade.FadeIn(slot.AudioSource, fadeStartTime, fadeApplyTime));
     }
 
     /// <summary>
