@@ -286,8 +286,7 @@ public class AceUtil : MonoBehaviour
     /// </summary>
     public string GetModel()
     {
-        string model = SystemInfo.deviceModel;
-        return model;
+        return SystemInfo.deviceModel;
     }
 
     /// <summary>

@@ -39,8 +39,7 @@ public class PopupError : UIFullScreenPopup
         // The short delay lets the click feedback play out before the scene is torn down.
         yield return new WaitForSeconds(0.5f);
 
-        var manager = CNetworkManager.Instance;
-        manager.Disconnect();
+        CNetworkManager.Instance.Disconnect();
 
         LevelManager.Instance.LoadLevel(LevelManager.SCENE.INIT);
     }
