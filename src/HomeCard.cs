@@ -24,8 +24,8 @@ public class HomeCard : MonoBehaviour
         int cost = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(deckUnit.assetCode).GetStat(GameConstant.costStatAttr, lv);
         _lbCost.text = cost.ToString();
 
-        bool instatEffect = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(deckUnit.assetCode).HasAttribute(GameConstant.instantAssetAttr);
-        _goEffect.SetActive(instatEffect);
+        bool isInstant = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(deckUnit.assetCode).HasAttribute(GameConstant.instantAssetAttr);
+        _goEffect.SetActive(isInstant);
     }
 
     void Start()

@@ -16,12 +16,12 @@ public class HomeplateRewardSlot : MonoBehaviour
 
     private void SetSlot()
     {
-        InventoryAsset iaTicket = GetHomeplateRewardTiketInInventoryAsset();
+        InventoryAsset iaTicket = GetHomeplateRewardTicketInInventoryAsset();
 
         // Holding a ticket shows progress or open state without looking at the delivery schedule.
         if (iaTicket != null)
         {
-            int iNum = GetHomplateNumInInventoryAsset();
+            int iNum = GetHomeplateNumInInventoryAsset();
             // 10 plates open the box; more are clamped so the label never exceeds "10/10".
             int iTotalNum = 10;
 
@@ -42,14 +42,14 @@ public class HomeplateRewardSlot : MonoBehaviour
         }
         else
         {
-            DeliverySchedule deliverySchudule = GameContext.Instance.Inventory.GetDeliveryScheduleByTag(GameConstant.homePlateRewardTag);
+            DeliverySchedule deliverySchedule = GameContext.Instance.Inventory.GetDeliveryScheduleByTag(GameConstant.homePlateRewardTag);
 
-            if (deliverySchudule != null)
+            if (deliverySchedule != null)
             {
                 // Once the delivery time has passed, progress is shown as in the ticket case.
-                if (deliverySchudule.IsExpired() == true)
+                if (deliverySchedule.IsExpired() == true)
                 {
-                    int iNum = GetHomplateNumInInventoryAsset();
+                    int iNum = GetHomeplateNumInInventoryAsset();
                     int iTotalNum = 10;
 
                     if (iNum >= 10)
@@ -72,7 +72,7 @@ public class HomeplateRewardSlot : MonoBehaviour
                     _switchStatus.SetCase("wait");
                     // Seconds until delivery from millisecond times; the timer calls Refresh when
                     // it ends to redraw the slot.
-                    float left = (deliverySchudule.time - GameContext.Instance.ServerTime) / 1000;
+                    float left = (deliverySchedule.time - GameContext.Instance.ServerTime) / 1000;
                     _timerWait.SetTimer(left, Refresh, true);
                 }
             }
@@ -83,7 +83,7 @@ public class HomeplateRewardSlot : MonoBehaviour
         }
     }
 
-    private InventoryAsset GetHomeplateRewardTiketInInventoryAsset()
+    private InventoryAsset GetHomeplateRewardTicketInInventoryAsset()
     {
         Inventory inven = GameContext.Instance.Inventory;
         InventoryAsset ia = inven.GetOwnAsset(GameConstant.homePlateRewardTicketAssetCode);
@@ -96,7 +96,7 @@ public class HomeplateRewardSlot : MonoBehaviour
         return null;
     }
 
-    private int GetHomplateNumInInventoryAsset()
+    private int GetHomeplateNumInInventoryAsset()
     {
         Inventory inven = GameContext.Instance.Inventory;
         InventoryAsset ia = inven.GetOwnAsset(GameConstant.homePlateAssetCode);

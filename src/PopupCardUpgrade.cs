@@ -116,15 +116,15 @@ public class PopupCardUpgrade : UIFullScreenPopup
         {
             if (IsStatChanged(stat))
             {
-                var goGuage = Instantiate(_goUpgradeGuage);
+                var goGauge = Instantiate(_goUpgradeGuage);
                 // The slot receives this popup, so it can call back into ShowStatInfo when its
                 // animation ends.
-                goGuage.GetComponent<CardUpgradeAttributeSlot>().SetInfo(stat, _currentLv, this);
-                _listCardUpgradeAttributeSlot.Add(goGuage.GetComponent<CardUpgradeAttributeSlot>());
+                goGauge.GetComponent<CardUpgradeAttributeSlot>().SetInfo(stat, _currentLv, this);
+                _listCardUpgradeAttributeSlot.Add(goGauge.GetComponent<CardUpgradeAttributeSlot>());
 
-                goGuage.transform.parent = _gridStatInfo.transform;
-                goGuage.transform.localScale = Vector3.one;
-                goGuage.transform.localPosition = Vector3.zero;
+                goGauge.transform.parent = _gridStatInfo.transform;
+                goGauge.transform.localScale = Vector3.one;
+                goGauge.transform.localPosition = Vector3.zero;
             }
         }
 
