@@ -36,10 +36,10 @@ public class Deck
 	/// </summary>
 	public void ChangeCard(string currCardCode, string targetCardCode)
 	{
-		var deckUnit1 = deckUnits.Find(obj => obj.assetCode == currCardCode);
-		if (deckUnit1 != null)
+		var deckUnit = deckUnits.Find(obj => obj.assetCode == currCardCode);
+		if (deckUnit != null)
 		{
-			deckUnit1.assetCode = targetCardCode;
+			deckUnit.assetCode = targetCardCode;
 			isNeedUpdate = true;
 		}
 	}

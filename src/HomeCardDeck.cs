@@ -22,7 +22,7 @@ public class HomeCardDeck : MonoBehaviour
 
         foreach (DeckUnit unit in GameContext.Instance.EquippedDeck.deckUnits)
         {
-            GameObject obj = Instantiate(_goHomeCard) as GameObject;
+            GameObject obj = Instantiate(_goHomeCard);
             obj.transform.parent = _coverPageDeck.transform;
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localScale = Vector3.one;

@@ -254,8 +254,7 @@ public class UIHome : MonoBehaviour
     public void OnClickPlay()
     {
         // 地図の切り替えを有効
-        int val = (int)Random.Range(0, 5);
-        GlobalData.Instance.Stadium = (Ground.Stadium)val;
+        GlobalData.Instance.Stadium = (Ground.Stadium)Random.Range(0, (int)Ground.Stadium.Stadium_Num);
 
         // The created popup is expected to set PopupMatch on this object before _popupMatch is
         // used below.
