@@ -55,7 +55,7 @@ public class PopupChangeName : UIPopup
 
     public void ProcessChangeName(JsonData data)
     {
-        IDictionary map = (IDictionary)data;
+        IDictionary map = data;
         JsonData team = AceUtil.Instance.GetNodeJsonData(data, map, "team");
 
         if (team != null)

@@ -91,7 +91,7 @@ public class PopupProfile : UIFullScreenPopup
 
         foreach (DeckUnit deckUnit in GameContext.Instance.EquippedDeck.deckUnits)
         {
-            GameObject goCardSlot = Instantiate(_goCardSlot) as GameObject;
+            GameObject goCardSlot = Instantiate(_goCardSlot);
             goCardSlot.transform.parent = _gridDeckSlot.transform;
             goCardSlot.transform.localPosition = Vector3.zero;
             goCardSlot.transform.localScale = Vector3.one;
@@ -135,7 +135,7 @@ public class PopupProfile : UIFullScreenPopup
     {
         for (int i = 0; i < otherTeamInfo.deckUnits.Count; ++i)
         {
-            GameObject goCardSlot = Instantiate(_goCardSlot) as GameObject;            
+            GameObject goCardSlot = Instantiate(_goCardSlot);            
 
             goCardSlot.GetComponent<CardSlot>().SetInfo(otherTeamInfo.deckUnits[i], otherTeamInfo.GetOwnAsset(otherTeamInfo.deckUnits[i].assetCode).GetLv());
             
@@ -157,8 +157,8 @@ public class PopupProfile : UIFullScreenPopup
     /// </summary>
     public void ProcessRemoveFriend(JsonData data)
     {
-        IDictionary dur = data;
-        int teamId = AceUtil.Instance.GetIntJsonData(data, dur, "friendTeamId");
+        IDictionary dict = data;
+        int teamId = AceUtil.Instance.GetIntJsonData(data, dict, "friendTeamId");
         GameContext.Instance.RemoveFriend(teamId);
         UILobby.Instance.RemoveFriend(teamId);
         _goBtnRemove.SetActive(false);

@@ -48,7 +48,7 @@ public class PopupRanking : UIFullScreenPopup
         int idx = 0;
         foreach (RankInfo rankInfo in GameContext.Instance.DailyRanksInfo.ranks)
         {
-            GameObject newSlot = Instantiate(_goRankingSlot) as GameObject;
+            GameObject newSlot = Instantiate(_goRankingSlot);
             newSlot.transform.parent = _gridRanking.transform;
             newSlot.transform.localPosition = Vector3.zero;
             newSlot.transform.localScale = Vector3.one;

@@ -67,7 +67,7 @@ public class UIShop : MonoBehaviour
 			if (exchange == null)
 				continue;
 
-			GameObject goSlot = Instantiate(_goShopSlot) as GameObject;
+			GameObject goSlot = Instantiate(_goShopSlot);
 			goSlot.transform.parent = grid.transform;
 			goSlot.transform.localPosition = Vector3.zero;
 			goSlot.transform.localScale = Vector3.one;

@@ -52,7 +52,7 @@ public class UISocial : MonoBehaviour
 
 	private GameObject CreateSlot(GameObject prefab, UIGrid grid)
 	{
-		GameObject goSlot = Instantiate(prefab) as GameObject;
+		GameObject goSlot = Instantiate(prefab);
 		goSlot.transform.parent = grid.transform;
 		goSlot.transform.localPosition = Vector3.zero;
 		goSlot.transform.localScale = Vector3.one;
