@@ -84,8 +84,7 @@ public class PopupPack : UIFullScreenPopup
                     {
                         foreach (AssetCnt cnt in ((AssetCntsActionResult)feat).assetCnts)
                         {
-                            AssetCnt tempCnt = cnt;
-                            _listAssetCnt.Add(tempCnt);
+                            _listAssetCnt.Add(cnt);
                         }
                     }
                 }

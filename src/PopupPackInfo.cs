@@ -241,9 +241,9 @@ public class PopupPackInfo : UIFullScreenPopup
     /// </summary>
     public List<ExchangeResult> GetRewards(JsonData data)
     {
-        IDictionary dur = data;
+        IDictionary dict = data;
         List<ExchangeResult> listExchangeResult = new List<ExchangeResult>();
-        JsonData jdTotal = AceUtil.Instance.GetArrayJsonData(data, dur, "takeResults");
+        JsonData jdTotal = AceUtil.Instance.GetArrayJsonData(data, dict, "takeResults");
         if (jdTotal != null)
         {
             if (jdTotal.IsArray)
@@ -253,8 +253,8 @@ public class PopupPackInfo : UIFullScreenPopup
                     try
                     {
                         ExchangeResult exchangeResult = JsonMapper.ToObject<ExchangeResult>(jdTotal[index].ToJson());
-                        IDictionary durtemp = jdTotal[index];
-                        JsonData jdUse = AceUtil.Instance.GetArrayJsonData(jdTotal[index], durtemp, "useResults");
+                        IDictionary dictTake = jdTotal[index];
+                        JsonData jdUse = AceUtil.Instance.GetArrayJsonData(jdTotal[index], dictTake, "useResults");
                         if (jdUse != null)
                         {
                             if (jdUse.IsArray)
