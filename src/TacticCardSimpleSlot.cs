@@ -65,8 +65,8 @@ public class TacticCardSimpleSlot : MonoBehaviour
         _tacticCard = tacticCard;
 		SetEnable(tacticCard.IsAvailable, true);
 
-        string cardName = tacticCard.IsShown == true? tacticCard.GetImageName() : "card_0";
-		_texCard.mainTexture = Resources.Load(cardName) as Texture;
+        string imageName = tacticCard.IsShown == true? tacticCard.GetImageName() : "card_0";
+		_texCard.mainTexture = Resources.Load(imageName) as Texture;
 
 		_goEffect.SetActive( _tacticCard.UseType == TacticCardUseType.INSTANT );
 		if( _sprEyeMark != null )
