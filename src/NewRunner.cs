@@ -54,7 +54,7 @@ public class NewRunner : MonoBehaviour
     {
         _runnerInfo = runnerInfo;
         // A runner with no current base is hidden but still parked on home plate.
-        gameObject.SetActive(_runnerInfo.CurrentBase != BaseType.NONE ? true : false);
+        gameObject.SetActive(_runnerInfo.CurrentBase != BaseType.NONE);
         transform.position = CoreResourceManager.Instance.Ground.GetBase(Ground.BasePosition.HOME_BASE).transform.position;
     }
 
@@ -74,7 +74,7 @@ public class NewRunner : MonoBehaviour
         }
         else
         {
-            gameObject.SetActive(_runnerInfo.CurrentBase == BaseType.NONE && _runnerInfo.DestinationBase == BaseType.NONE ? false : true);
+            gameObject.SetActive(!(_runnerInfo.CurrentBase == BaseType.NONE && _runnerInfo.DestinationBase == BaseType.NONE));
         }
 
         _finalDestinationBase = _runnerInfo.DestinationBase;
@@ -172,7 +172,7 @@ public class NewRunner : MonoBehaviour
         else
         {
             OnIdle();
-            gameObject.SetActive((_runnerInfo.DestinationBase == BaseType.HOME || (_runnerInfo.CurrentBase == BaseType.NONE && _runnerInfo.DestinationBase == BaseType.NONE)) ? false : true);
+            gameObject.SetActive(!(_runnerInfo.DestinationBase == BaseType.HOME || (_runnerInfo.CurrentBase == BaseType.NONE && _runnerInfo.DestinationBase == BaseType.NONE)));
             if (GamePlayManager.Instance)
             {
                 if (_runnerInfo.DestinationBase == BaseType.HOME)

@@ -65,7 +65,7 @@ public class Runner : MonoBehaviour
     public void SetInfo(RunnerInfo runnerInfo)
     {
         _runnerInfo = runnerInfo;
-        gameObject.SetActive(_runnerInfo.CurrentBase != BaseType.NONE ? true : false);
+        gameObject.SetActive(_runnerInfo.CurrentBase != BaseType.NONE);
         transform.position = CoreResourceManager.Instance.Ground.GetBase(Ground.BasePosition.HOME_BASE).transform.position;
     }
 
@@ -80,7 +80,7 @@ public class Runner : MonoBehaviour
         }
         else
         {
-            gameObject.SetActive(newRunnerInfo.CurrentBase == BaseType.NONE && newRunnerInfo.DestinationBase == BaseType.NONE ? false : true);
+            gameObject.SetActive(!(newRunnerInfo.CurrentBase == BaseType.NONE && newRunnerInfo.DestinationBase == BaseType.NONE));
         }
 
         _tempCurrentBase = newRunnerInfo.CurrentBase;
@@ -186,7 +186,7 @@ public class Runner : MonoBehaviour
             {
                 OnIdle();
                 // A runner who reached home is hidden.
-                gameObject.SetActive(_runnerInfo.DestinationBase == BaseType.HOME ? false : true);
+                gameObject.SetActive(_runnerInfo.DestinationBase != BaseType.HOME);
             }
         }
         else
