@@ -27,8 +27,7 @@ public class ReplaySlot : MonoBehaviour {
 		_lbTeamName01.text = _replayInfo.homeTeamName;
 		_lbTeamName02.text = _replayInfo.awayTeamName;
 
-		int lv = 0;
-		lv = _replayInfo.convertedDeckData.HomeTeamLv;
+		int lv = _replayInfo.convertedDeckData.HomeTeamLv;
 		_lbLv01.text = lv.ToString();
         // The level sprite name is the level padded to three digits, so level 7 looks up sprite
         // "007".
@@ -76,10 +75,9 @@ public class ReplaySlot : MonoBehaviour {
 			ToastManager.Instance.TraceEvent( ToastEventType.REPLAY_PLAY );
 		}
         
-        // Random.Range with int arguments excludes the upper bound, so this picks one of the first
-        // five Stadium values.
-        int stadiumRandomValue = Random.Range(0, 5);
-        GlobalData.Instance.Stadium = (Ground.Stadium)stadiumRandomValue;
+        // Random.Range with int arguments excludes the upper bound, so this picks one of the
+        // stadiums.
+        GlobalData.Instance.Stadium = (Ground.Stadium)Random.Range(0, (int)Ground.Stadium.Stadium_Num);
 
         StartCoroutine( PelveVioCMD.Instance.GetReplayData( _replayInfo.gameReplayId, ProcessReplay, true ) );
 	}

@@ -39,11 +39,11 @@ public class Scoreboard : MonoBehaviour {
             _listGoDotOut[i].SetActive(true);
         }
 
-        // In a live match, HomeAway 0 means the player is home, so "mine" shows the home score. In
-        // a replay, "mine" is always the home team.
+        // In a live match, a HomeAway of HOME means the player is home, so "mine" shows the home
+        // score. In a replay, "mine" is always the home team.
         if (GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH) {
-			_lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty );
-			_lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty );
+			_lbScoreMine.text = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty );
+			_lbScoreOther.text = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? ( GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty ) : ( GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty );
 		} else if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
 			_lbScoreMine.text = GamePlayManager.Instance.PlayResultMsg.HomeScore + string.Empty;
 			_lbScoreOther.text = GamePlayManager.Instance.PlayResultMsg.AwayScore + string.Empty;
@@ -59,22 +59,22 @@ public class Scoreboard : MonoBehaviour {
 	/// once the label reaches that total, so repeated calls count up without overshooting.
 	/// </summary>
 	public void AddScore() {
-		int scoreMoney = 0;
-		// scoreMoney holds the target score. In a live match it is set from the player's side, and
-		// for the other side below; in a replay it is set per side below.
+		int targetScore = 0;
+		// In a live match the target score is set from the player's side, and for the other side
+		// below; in a replay it is set per side below.
 		if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH ) {
-			scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.HomeScore : GamePlayManager.Instance.PlayResultMsg.AwayScore;
+			targetScore = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? GamePlayManager.Instance.PlayResultMsg.HomeScore : GamePlayManager.Instance.PlayResultMsg.AwayScore;
 		}
 		if( GamePlayManager.Instance.IsOffense() ) {
 			// This relies on the label holding a plain integer as written by SetScoreBoard. Other
 			// text makes int.Parse throw.
 			int score = int.Parse( _lbScoreMine.text );
 			if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
-				scoreMoney = GamePlayManager.Instance.PlayResultMsg.HomeScore;
+				targetScore = GamePlayManager.Instance.PlayResultMsg.HomeScore;
 			}
 
 			// If the label already shows the target or more, the call does nothing.
-			if( scoreMoney <= score ) {
+			if( targetScore <= score ) {
 				return;
 			}
 			score++;
@@ -82,13 +82,13 @@ public class Scoreboard : MonoBehaviour {
 		} else {
 			int score = int.Parse( _lbScoreOther.text );
 			if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.REPLAY ) {
-				scoreMoney = GamePlayManager.Instance.PlayResultMsg.AwayScore;
+				targetScore = GamePlayManager.Instance.PlayResultMsg.AwayScore;
 			}
 			else if( GamePlayManager.Instance.PlayType == GamePlayManager.PLAY_TYPE.MATCH ) {
-				scoreMoney = GlobalData.Instance.MatchSuccess.HomeAway == 0 ? GamePlayManager.Instance.PlayResultMsg.AwayScore : GamePlayManager.Instance.PlayResultMsg.HomeScore;
+				targetScore = GlobalData.Instance.MatchSuccess.HomeAway == TeamType.HOME ? GamePlayManager.Instance.PlayResultMsg.AwayScore : GamePlayManager.Instance.PlayResultMsg.HomeScore;
 			}
 
-			if( scoreMoney <= score ) {
+			if( targetScore <= score ) {
 				return;
 			}
 			score++;
