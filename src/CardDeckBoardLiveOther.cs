@@ -109,7 +109,7 @@ public class CardDeckBoardLiveOther : CardDeckBoard
             // Only the refund popup appears here. The opponent board keeps no cost counter.
             if (GamePlayManager.Instance.PlayResultMsg.OpponentUseTacticCard.IsActivateEffect == false && GamePlayManager.Instance.PlayResultMsg.ReturnCost > 0)
             {
-                PopupObtainer.Create(PopupObtainer.GOOD_TYPE.COST, _tcCardResult.gameObject, _goResultCardFrom.gameObject, GamePlayManager.Instance.PlayResultMsg.ReturnCost);
+                PopupObtainer.Create(PopupObtainer.GOOD_TYPE.COST, _tcCardResult.gameObject, _goResultCardFrom, GamePlayManager.Instance.PlayResultMsg.ReturnCost);
             }
         } else if (GamePlayManager.Instance.PlayResultMsg.OpponentUseTacticCard.IsDestroy == false)
         {

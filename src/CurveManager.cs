@@ -60,10 +60,10 @@ public class CurveManager : MonoBehaviour
     {
         // The enum value is used as a list index, so child curve order under this object must
         // match Curve_Type order; a missing child throws ArgumentOutOfRangeException.
-        BezierCurve retCurve = _listCurve[(int)curveType];
+        BezierCurve curve = _listCurve[(int)curveType];
         // Shares the curve's own point list, not a copy, so SetPoint afterwards edits that
         // BezierCurve's points.
-        _listPoint = retCurve.ListPoint;
+        _listPoint = curve.ListPoint;
     }
 
     public void SetPoint(int index, Vector3 point)

@@ -16,10 +16,10 @@ public class GameFinishResult
 			return 0;
 		}
 		
-		var resultCnt = rewards.Find(obj => obj.assetCode == GameConstant.apAssetCode);
-		if (resultCnt != null)
+		var reward = rewards.Find(obj => obj.assetCode == GameConstant.apAssetCode);
+		if (reward != null)
 		{
-			return resultCnt.cnt;
+			return reward.cnt;
 		}
 		
 		return 0;

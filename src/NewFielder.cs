@@ -51,9 +51,9 @@ public class NewFielder : MonoBehaviour
         // Child order defines the index for each ANIM_TYPE, so children must be arranged in enum
         // order.
         CustomizeUISpriteAnimation[] listSprAnim = GetComponentsInChildren<CustomizeUISpriteAnimation>();
-        foreach(CustomizeUISpriteAnimation _spriteAnimation in listSprAnim)
+        foreach(CustomizeUISpriteAnimation spriteAnimation in listSprAnim)
         {
-            _listSprAnim.Add(_spriteAnimation);
+            _listSprAnim.Add(spriteAnimation);
         }
     }
 

@@ -94,9 +94,7 @@ public class PopupGameOver : UIFullScreenPopup
 
         // The summary is built entirely from local data, so the connection is closed once the
         // popup is set up.
-        var manager = CNetworkManager.Instance;
-
-        manager.Disconnect();
+        CNetworkManager.Instance.Disconnect();
     }
 
     public void SetTeamInfo()
@@ -255,7 +253,7 @@ public class PopupGameOver : UIFullScreenPopup
 
     public void ProcessTeamInfo(JsonData data)
     {
-        IDictionary map = (IDictionary)data;
+        IDictionary map = data;
         JsonData team = AceUtil.Instance.GetNodeJsonData(data, map, "team");
 
         if (team != null)

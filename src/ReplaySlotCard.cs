@@ -16,7 +16,6 @@ public class ReplaySlotCard : MonoBehaviour {
         _lbLv.text = "Lv." + card.Lv;
 
         // The effect object is shown only for cards used instantly.
-        bool isShowEffect = card.UseType == TacticCardUseType.INSTANT;
-        _goEffect.SetActive(isShowEffect);
+        _goEffect.SetActive(card.UseType == TacticCardUseType.INSTANT);
 	}
 }

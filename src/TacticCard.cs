@@ -41,40 +41,40 @@ public class TacticCard {
 	/// </summary>
 	public string GetDescription() {
 		if(MetaInfoManager.Instance != null) {
-			MetaAsset _cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
-			string _desc = DataParser.Instance.GetStringById(_cardMetaInfo.descr);
-			List<DuelCardStatFeature> _descrStats = _cardMetaInfo.GetStatFeatures();
+			MetaAsset cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
+			string desc = DataParser.Instance.GetStringById(cardMetaInfo.descr);
+			List<DuelCardStatFeature> descrStats = cardMetaInfo.GetStatFeatures();
 			// Stats are ordered by descrOrder so they fill format placeholders in that order, {0}
 			// first.
-			_descrStats.Sort((DuelCardStatFeature x, DuelCardStatFeature y) => { return x.descrOrder.CompareTo(y.descrOrder); });
-			List<string> _descrStatStrs = new List<string>();
-			for(int i = 0; i < _descrStats.Count; i++) {
+			descrStats.Sort((DuelCardStatFeature x, DuelCardStatFeature y) => { return x.descrOrder.CompareTo(y.descrOrder); });
+			List<string> descrStatStrs = new List<string>();
+			for(int i = 0; i < descrStats.Count; i++) {
 				// Stats with descrOrder zero or below are not shown in the description.
-				if(_descrStats[i].descrOrder > 0) {
+				if(descrStats[i].descrOrder > 0) {
 					// Lv is one-based; level 1 reads stats[0], so Lv must be at least 1 and no
 					// more than the stat count.
-					_descrStatStrs.Add(_descrStats[i].stats[this.Lv - 1].ToString());
+					descrStatStrs.Add(descrStats[i].stats[this.Lv - 1].ToString());
 				}
 			}
 
-			if(_descrStatStrs.Count > 0) {
+			if(descrStatStrs.Count > 0) {
 				// A description whose placeholders need more values than supplied makes
 				// string.Format throw; the text is then blanked.
 				try {
-					_desc = string.Format(_desc, _descrStatStrs.ToArray());
+					desc = string.Format(desc, descrStatStrs.ToArray());
 				} catch(Exception) {
-					_desc = string.Empty;
+					desc = string.Empty;
 				}
 			}
-			return _desc;
+			return desc;
 		}
 		return string.Empty;
 	}
 	
 	public string GetImageName() {
 		if(MetaInfoManager.Instance != null) {
-			MetaAsset _cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
-			return _cardMetaInfo.imgName;
+			MetaAsset cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
+			return cardMetaInfo.imgName;
 		}
 		return string.Empty;
 	}
@@ -84,8 +84,8 @@ public class TacticCard {
 	/// </summary>
 	public int GetCost() {
 		if(MetaInfoManager.Instance != null) {
-			MetaAsset _cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
-			return _cardMetaInfo.GetStat(GameConstant.costStatAttr, this.Lv);
+			MetaAsset cardMetaInfo = MetaInfoManager.Instance.GetMetaInfoAsset().GetAsset(this.Name);
+			return cardMetaInfo.GetStat(GameConstant.costStatAttr, this.Lv);
 		}
 		return 0;
 	}

@@ -60,7 +60,7 @@ public class UILive : MonoBehaviour
                     break;
                 }
 
-                GameObject goReplay = GameObject.Instantiate(_goReplaySlot) as GameObject;
+                GameObject goReplay = GameObject.Instantiate(_goReplaySlot);
                 // Reset local position and scale after reparenting so the NGUI table lays out from
                 // a clean transform.
                 goReplay.transform.parent = _tableSlot.transform;

@@ -108,15 +108,15 @@ public class UIMainGame : MonoBehaviour
     {
         // Moves the top bars down by 40 and the bottom bar up by 50 local units. A top bar at y
         // 300 ends at 260. Each call moves them again, so call it only once per screen.
-        Vector3 _temp = _uiTop.transform.localPosition;
-        _temp.y -= 40;
-        _uiTop.transform.localPosition = _temp;
-        _temp = _uiTopLeft.transform.localPosition;
-        _temp.y -= 40;
-        _uiTopLeft.transform.localPosition = _temp;
-        _temp = _uiBottom.transform.localPosition;
-        _temp.y += 50;
-        _uiBottom.transform.localPosition = _temp;
+        Vector3 position = _uiTop.transform.localPosition;
+        position.y -= 40;
+        _uiTop.transform.localPosition = position;
+        position = _uiTopLeft.transform.localPosition;
+        position.y -= 40;
+        _uiTopLeft.transform.localPosition = position;
+        position = _uiBottom.transform.localPosition;
+        position.y += 50;
+        _uiBottom.transform.localPosition = position;
     }
 
     public virtual void Init()
@@ -303,7 +303,7 @@ public class UIMainGame : MonoBehaviour
         _taStateShadow.ResetToBeginning();
         _taStateShadow.enabled = true;
         _taStateShadow.PlayForward();
-        _goState.gameObject.SetActive(true);
+        _goState.SetActive(true);
     }
 
     public void ShowResult(ResultType resultType)
@@ -390,7 +390,7 @@ public class UIMainGame : MonoBehaviour
     public void ShowBaseOut(OutType outType)
     {
         // Throws if the list is shorter than the enum value.
-        GameObject go = _listGoOut[(int)outType].gameObject;
+        GameObject go = _listGoOut[(int)outType];
         go.SetActive(true);
         go.GetComponent<Animation>().Play(PlayMode.StopAll);
     }

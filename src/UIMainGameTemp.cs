@@ -108,7 +108,7 @@ public class UIMainGameTemp : MonoBehaviour
         _taStateShadow.ResetToBeginning();
         _taStateShadow.enabled = true;
         _taStateShadow.PlayForward();
-        _goState.gameObject.SetActive(true);
+        _goState.SetActive(true);
     }
 
     public void ShowResult(UIMainGame.ResultType resultType)
@@ -132,7 +132,7 @@ public class UIMainGameTemp : MonoBehaviour
     public void ShowBaseOut(UIMainGame.OutType outType)
     {
         // Indexed by OutType. Throws if the list is shorter than the enum value.
-        GameObject go = _listGoOut[(int)outType].gameObject;
+        GameObject go = _listGoOut[(int)outType];
         go.SetActive(true);
         go.GetComponent<Animation>().Play(PlayMode.StopAll);
     }
